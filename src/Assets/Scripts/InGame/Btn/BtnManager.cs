@@ -70,6 +70,15 @@ public class BtnManager : Singleton<BtnManager>
 
     private int adShowRate = 0;
 
+    //btn[]の添字
+    public enum BtnName
+    {
+        Item = 0,       //左の移動ボタン
+        File = 1,       //右の移動ボタン
+        Close = 2,      //閉じるボタン
+        ItemClose = 4,  //アイテム拡大の閉じるボタン
+    }
+
 
     //=== 関数宣言 ==================================
     private void Awake()
