@@ -169,12 +169,23 @@ namespace UnityEngine
 		}
 	}
 
-	// a curve without keys (none are set here): evaluates to 0, as Unity's empty curve does
+	// a curve without keys evaluates to 0, as Unity's empty curve does; EaseInOut makes Unity's two-key eased
+	// curve (zero tangents: a smoothstep), held at its end values outside its keys
 	public class AnimationCurve
 	{
+		float t0, v0, t1, v1;
+		bool keyed;
+
+		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+		{
+			return new AnimationCurve { t0 = timeStart, v0 = valueStart, t1 = timeEnd, v1 = valueEnd, keyed = true };
+		}
+
 		public float Evaluate(float time)
 		{
-			return 0f;
+			if (!keyed) return 0f;
+			float s = t1 <= t0 ? 1f : Math.Clamp((time - t0) / (t1 - t0), 0f, 1f);
+			return v0 + (v1 - v0) * s * s * (3f - 2f * s);
 		}
 	}
 

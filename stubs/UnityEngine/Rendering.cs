@@ -83,6 +83,11 @@ namespace UnityEngine
 		{
 			offsets[name] = value;
 		}
+
+		public Vector2 GetTextureOffset(string name)
+		{
+			return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
+		}
 	}
 
 	// no clips here: Play starts "playing" and it stays so
@@ -105,6 +110,11 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
+		// stand-in: a clip is known by its name (the scene's imported asset)
+		public AudioClip(string name)
+		{
+			objectName = name;
+		}
 	}
 
 	public class AudioSource : Behaviour
