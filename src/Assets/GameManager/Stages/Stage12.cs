@@ -169,7 +169,7 @@ public class Stage12 : GameManager
 		if(isGetKeyItem){
 			return;
 		}
-		itemManager.ItemGetAction(1, zoomKeyItem, GameTextData.SoundSwitch.ON, true);
+		itemManager.ItemGetAction(0, zoomKeyItem, GameTextData.SoundSwitch.ON, true);
 		StageClear();
 		isGetKeyItem = true;
 	}
