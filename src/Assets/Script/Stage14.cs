@@ -111,7 +111,7 @@ public class Stage14 : GameManager
 					serifManager.EnabledAdbanceBtn();
 
 				}
-				else if(lastSerifCount == GetSerifLength(0))
+				else if(lastSerifCount == GetSerifLength(1))
 				{
 					setModeForGimmic = OnUpSerif.On;
 

@@ -213,7 +213,7 @@ public class Stage18 : GameManager {
 		if(isGetSowrd)
 			return;
 		
-		itemManager.ItemGetAction(3, zoomSowrd , GameTextData.SoundSwitch.ON , true);
+		itemManager.ItemGetAction(4, zoomSowrd , GameTextData.SoundSwitch.ON , true);
 		isGetSowrd = true;
 	}
 
