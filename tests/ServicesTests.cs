@@ -61,7 +61,6 @@ public class ServicesTests
     [Fact]
     public void LoadXmlStoresItsDefaultsWhenTheDownloadFailsAndWaitsOutItsLag()
     {
-        AppContext.SetSwitch("System.Xml.XmlResolver.IsNetworkingEnabledByDefault", false);
         Scene("xml", () => Add<LoadXml>("LoadXml").updateRag = -15);
         Assert.True(Logged("XMLFilePath------------>https://settings.example/app/init_and.php?version=103"));
         Assert.Contains("Error: LoadXML Error", Engine.Log);

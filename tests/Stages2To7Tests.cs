@@ -234,6 +234,9 @@ public class Stages2To7Tests
         Load<Stage6>(6, Stage6Objects);
         Assert.False(s.Find("WordsClose").activeSelf);
         StartConversation(false, "BtnClose");
+        // its announcement's close names no Stage6 coroutine: the engine logs it and the stage goes on
+        Tap("CloseAnnounce");
+        Assert.Contains("Error: Coroutine 'HideAnnounce' couldn't be started!", Engine.Log);
         Tap("BtnRight", "ZoomWatering");
         Assert.Equal(St(2), Said());
         Tap("ItemWatering", "GoToPrincessRoom", "Gimmic_UpTabel");
@@ -427,6 +430,7 @@ public class Stages2To7Tests
     static void Stage6Objects(StageScene s)
     {
         s.Add(s.Rooms[1], "BgCave", 400, 450, "bg_1_cave", 150, 150);
+        s.Add(s.Rooms[1], "CloseAnnounce", 150, 700, "bg_6_announce", 100, 100);
         var jug = s.Add(s.Rooms[2], "ZoomWatering", 200, 700, "bg_6_jug");
         s.Add(s.Rooms[2], "GoToPrincessRoom", 420, 450, "bg_5_door", 150, 150);
         s.Add(s.Rooms[7], "Gimmic_UpTabel", 200, 700, "bg_7_table", 150, 150);
