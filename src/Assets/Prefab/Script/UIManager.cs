@@ -22,7 +22,7 @@ public class UIManager : Singleton<UIManager>
 	public UISprite fadeAnime;
 
 	//Stageクリア画面
-	private tk2dSprite[] clearBtns; 
+	[SerializeField] private tk2dSprite[] clearBtns; 
 	//クリア画面で広告ボタン
 	private GameObject closeBigBannerBtn;
 
