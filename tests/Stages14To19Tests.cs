@@ -104,7 +104,7 @@ public class Stages14To19Tests
         Set(x.Game, "tenkeyAnswer", answer);
     }
 
-    public static void Stage14Objects(StageScene x)
+    static void Stage14Objects(StageScene x)
     {
         var box = x.Zoom("UpMarketBox");
         Letters(x, box, 2, 0, 1);
@@ -185,7 +185,7 @@ public class Stages14To19Tests
         Done();
     }
 
-    public static void Stage15Objects(StageScene x)
+    static void Stage15Objects(StageScene x)
     {
         var box = x.Zoom("UpRightBox");
         var set = new tk2dSprite[3];
@@ -268,7 +268,7 @@ public class Stages14To19Tests
         Done();
     }
 
-    public static void Stage16Objects(StageScene x)
+    static void Stage16Objects(StageScene x)
     {
         var box = x.Zoom("UpRightBox");
         var keys = x.Zoom("UpTenkey");
@@ -321,7 +321,7 @@ public class Stages14To19Tests
         Assert.False(Shown("DoorKey0"));
     }
 
-    public static void Stage17Objects(StageScene x)
+    static void Stage17Objects(StageScene x)
     {
         var box = x.Zoom("UpAjitLeftBox");
         Letters(x, box, 1, 3, 0, 2);
@@ -381,7 +381,7 @@ public class Stages14To19Tests
         Done();
     }
 
-    public static void Stage18Objects(StageScene x)
+    static void Stage18Objects(StageScene x)
     {
         var leaf = x.Zoom("UpLeaf");
         x.Item(0, "up_leaf_01", leaf);
@@ -451,7 +451,7 @@ public class Stages14To19Tests
         Done();
     }
 
-    public static void Stage19Objects(StageScene x)
+    static void Stage19Objects(StageScene x)
     {
         var box = x.Zoom("UpAjitLeftBox");
         var btn = new tk2dSprite[4];

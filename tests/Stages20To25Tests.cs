@@ -45,7 +45,7 @@ public class Stages20To25Tests
     float Alpha(string name) { return O(name).GetComponent<tk2dSprite>().color.a; }
     string Sprite(string name) { return O(name).GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
     bool Cleared(int n) { return PlayerPrefs.GetString("ClearStage" + n) == "Clear"; }
-    void NoErrors() { Assert.Empty(Engine.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception"))); }
+    void NoErrors() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error") || l.StartsWith("Exception")); }
     string[] Held()
     {
         return Enumerable.Range(1, 4).Select(k => Shown("UseItem" + k) ? Sprite("UseItem" + k) : "-").ToArray();
