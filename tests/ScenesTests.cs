@@ -8,7 +8,7 @@ using static SceneBuilder;
 
 // The scenes around the stages from their starts (issue 8): title, opening, stage select, joint and UI actions,
 // menu, endings, induction ask window.
-public class ScenesTests
+public class ScenesTests : StageTest
 {
     static readonly Dictionary<string, int> Loads = new Dictionary<string, int>();
     static int Loaded(string name) { return Loads.TryGetValue(name, out int n) ? n : 0; }
@@ -57,8 +57,6 @@ public class ScenesTests
     static bool On(Component c) { var c2 = c.GetComponent<Collider2D>(); return c.gameObject.activeInHierarchy && (c2 != null ? c2.enabled : c.GetComponent<Collider>().enabled); }
     // an NGUI button calls its handler only while it is shown and its collider is on
     static void Press(Component button, Action handler) { Assert.True(On(button), button.name); handler(); }
-    static string Sprite(GameObject go) { return go.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
-    static void NoErrors() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error") || l.StartsWith("Exception")); }
     static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     [Fact]
@@ -237,13 +235,13 @@ public class ScenesTests
     public void StageUIActionsShowNumbersHintReportReviewClearAndLoadScenesOnce()
     {
         Order(St1(), ("st12", Stage<Stage12>(12, Extra)));
-        StageScene s = Load("st1");
+        Load("st1");
         var ad = Find<AdManager>();
         var web = Find<WebViewObject>();
         Assert.Equal("https://hint.example/?stage=1", web.Url);
         Assert.False(web.Visible);
         Assert.False(s.Find("JointStageNo0").activeSelf);
-        Assert.Equal("menu_number_1", Sprite(s.Find("JointStageNo1")));
+        Assert.Equal("menu_number_1", Sprite("JointStageNo1"));
         Assert.False(s.Find("MenuStageNo0").activeSelf);
         Assert.Equal("menu_number_1", s.Find("MenuStageNo1").GetComponent<UISprite>().spriteName);
         Assert.Equal(-8f, s.Find("MenuStageNo1").transform.localPosition.x);
@@ -290,7 +288,7 @@ public class ScenesTests
         foreach (var (button, scene) in new[] { ("btn_next", "st2"), ("btn_retry", "st1"), ("btn_select", "StageSelect"),
             ("btn_home", "Title"), ("BtnSelect", "StageSelect"), ("BtnHome", "Title") })
         {
-            s = Load("st1");
+            Load("st1");
             Tap(button.StartsWith("btn") ? "ClearBtn" : "BtnMenu");
             int before = Loaded(scene);
             Assert.True(Engine.Tap(s.Find(button)));
@@ -306,9 +304,9 @@ public class ScenesTests
         }
 
         // two digits in the corner and the menu
-        s = Load("st12");
+        Load("st12");
         Assert.Equal("https://hint.example/?stage=12", Find<WebViewObject>().Url);
-        Assert.Equal(new[] { "menu_number_1", "menu_number_2" }, new[] { "JointStageNo0", "JointStageNo1" }.Select(n => Sprite(s.Find(n))));
+        Assert.Equal(new[] { "menu_number_1", "menu_number_2" }, new[] { "JointStageNo0", "JointStageNo1" }.Select(Sprite));
         Assert.Equal(new[] { "menu_number_1", "menu_number_2" }, new[] { "MenuStageNo0", "MenuStageNo1" }.Select(n => s.Find(n).GetComponent<UISprite>().spriteName));
         Assert.True(s.Find("MenuStageNo0").activeSelf);
         NoErrors();
@@ -322,7 +320,7 @@ public class ScenesTests
         AdManager.IsAd = true;
         try
         {
-            StageScene s = Load("st2");
+            Load("st2");
             AdManager ad = Find<AdManager>();
             string[] parts = { "BtnLeft", "BtnRight", "BtnReturn", "BtnClose", "WordsClose", "Words" };
             string Shown() { return string.Join(" ", parts.Where(n => s.Find(n).activeInHierarchy)); }
@@ -353,7 +351,7 @@ public class ScenesTests
 
             // rate 0: no interstitial; no ads: nothing switched
             PlayerPrefs.SetInt("show_interstitial_rate_menu", 0);
-            s = Load("st2");
+            Load("st2");
             ad = Find<AdManager>();
             Menu("BtnMenuClose", "WordsClose Words", false);
             AdManager.IsAd = false;
@@ -479,7 +477,7 @@ public class ScenesTests
     public void InductionAskWindowOpensTheIconsPageOrClosesOnNoThanks()
     {
         Order(St1());
-        StageScene s = Load("st1");
+        Load("st1");
         GameObject ask = s.Find("InductionAskWindow");
         Transform go = s.Find("GoToPage").transform, no = s.Find("NoThank").transform;
         Collider defence = s.Btn.defenceCollier.GetComponent<Collider>();
@@ -538,18 +536,10 @@ public class ScenesTests
 
     static (string, Action) St1() { return ("st1", Stage<Stage1>(1, s => { Stage1Objects(s); Extra(s); })); }
 
-    static StageScene Load(string stage)
+    void Load(string stage)
     {
         Application.LoadLevel(stage);
         Engine.Run(2f);
-        return Scene;
-    }
-
-    static void Tap(string name, float run = 0.5f)
-    {
-        GameObject go = Scene.Find(name);
-        Assert.True(go.activeInHierarchy, name);
-        Assert.True(Engine.Tap(go), name);
-        Engine.Run(run);
+        s = Scene;
     }
 }

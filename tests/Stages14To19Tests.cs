@@ -6,58 +6,17 @@ using static SceneBuilder;
 
 // Stages 14-19, each played from its scene's start to its clear through PlayerAction taps (issue 6).
 // Each stage's own objects sit in room 1 (startRoom 1), its zooms and item views on the common holders.
-public class Stages14To19Tests
+public class Stages14To19Tests : StageTest
 {
-    StageScene s;
-    SerifText t, c;
-
     void Play<T>(int n, Action<StageScene> own) where T : GameManager
     {
-        s = Load<T>(n, x => { Set(x.Game, "startRoom", 1); own(x); });
-        t = s.Serif.p_gameData.p_serifData.p_stageSerif[n - 1];
-        c = s.Serif.p_gameData.p_serifData.p_commomSerif;
-        Engine.Run(2f);
+        Load<T>(n, x => { Set(x.Game, "startRoom", 1); own(x); });
         Assert.Equal(1, s.Btn.p_stageState);
     }
 
-    void Tap(string name, int times = 1)
+    void Taps(string name, int times)
     {
-        for (int i = 0; i < times; i++) { Assert.True(Engine.Tap(s.Find(name)), name); Engine.Run(0.5f); }
-    }
-    string Said { get { return s.Serif.wordsText.text; } }
-    string Short(int i) { return t.p_shortTextData[i].p_shortSerif; }
-    string Common(int i) { return c.p_shortTextData[i].p_shortSerif; }
-    string[] Conv(int i) { return t.p_conversation[i].p_longSerif; }
-    string Pic(string name) { return s.Find(name).GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
-    bool Shown(string name) { return s.Find(name).activeSelf; }
-    bool Hit(string name) { return s.Find(name).GetComponent<Collider>().enabled; }
-    bool Cleared { get { return PlayerPrefs.GetString("ClearStage" + s.N) == "Clear"; } }
-    // the clear is saved and nothing on the way logged an error or an exception
-    void Done()
-    {
-        Assert.True(Cleared);
-        Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
-    }
-    string Held(int slot)
-    {
-        var item = s.Find("UseItem" + slot);
-        return item.GetComponent<Renderer>().enabled ? item.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name : "";
-    }
-
-    // the start conversation: line 0, the further lines on WordsAdbance when the stage advances it, the ring;
-    // then WordsClose (or, for a one-line start whose ring zoom hides it, BtnClose) closes it
-    void Opening(bool advances, bool ring = true)
-    {
-        string[] lines = Conv(0);
-        Assert.Equal(lines[0], Said);
-        int shown = 1;
-        while (Shown("WordsAdbance")) { Tap("WordsAdbance"); Assert.Equal(lines[shown++], Said); }
-        Assert.Equal(advances ? lines.Length : 1, shown);
-        Assert.Equal(ring, s.Find("UpRing").transform.position.y == 480f);
-        string close = advances ? "WordsClose" : "BtnClose";
-        Assert.True(Shown(close));
-        Tap(close);
-        Assert.False(s.Serif.words.activeSelf);
+        for (int i = 0; i < times; i++) Tap(name);
     }
 
     void Take(string zoom, string item, string said, int slot, string sprite)
@@ -133,52 +92,52 @@ public class Stages14To19Tests
 
         // without the sword the thief only speaks
         Tap("Character_ThiefA");
-        Assert.Equal(Short(4), Said);
+        Assert.Equal(St(4), Said);
         Tap("WordsClose");
-        Assert.True(Shown("Character_ThiefA"));
+        Assert.True(Active("Character_ThiefA"));
 
         // the cloth wipes the spilt tea away
-        Take("ZoomCloth", "ItemCloth", Short(0), 1, "up_st_14_cloth");
-        Assert.False(Shown("BgCloth"));
+        Take("ZoomCloth", "ItemCloth", St(0), 1, "up_st_14_cloth");
+        Assert.False(Active("BgCloth"));
         Tap("UseItem1");
         Tap("FlowTea");
         Engine.Run(0.5f);
-        Assert.False(Shown("FlowTea"));
-        Assert.Equal("", Held(1));
+        Assert.False(Active("FlowTea"));
+        Assert.Equal("-", Held(1));
 
         // handle; a wrong letter code leaves the box shut, the right one opens it; the blade
-        Take("ZoomSowrdHandle", "ItemSowrdHandle", Short(2), 1, "up_st_14_sword_02");
+        Take("ZoomSowrdHandle", "ItemSowrdHandle", St(2), 1, "up_st_14_sword_02");
         Tap("Gimmic_UpMarketBox");
         Assert.Equal(Common(9), Said);
-        Tap("TenkeyBtnUp0", 2);
-        Tap("OpenMarketBox");
-        Assert.Equal("up_7_box_01", Pic("OpenMarketBox"));
+        Taps("TenkeyBtnUp0", 2);
+        Miss("OpenMarketBox");
+        Assert.Equal("up_7_box_01", Sprite("OpenMarketBox"));
         Tap("TenkeyBtnUp2");
-        Assert.Equal("alphabet_01", Pic("TenkeyNumber2"));
+        Assert.Equal("alphabet_01", Sprite("TenkeyNumber2"));
         Assert.Equal(Common(23), Said);
         Tap("OpenMarketBox");
-        Assert.Equal("up_7_box_02", Pic("OpenMarketBox"));
-        Assert.Equal("bg_7_box_02", Pic("Gimmic_UpMarketBox"));
-        Take("ZoomSowrd", "ItemSowrd", Short(1), 2, "up_st_14_sword_01");
+        Assert.Equal("up_7_box_02", Sprite("OpenMarketBox"));
+        Assert.Equal("bg_7_box_02", Sprite("Gimmic_UpMarketBox"));
+        Take("ZoomSowrd", "ItemSowrd", St(1), 2, "up_st_14_sword_01");
         Tap("BtnClose");
 
         // the handle's view takes the blade, not itself: the sword
-        Tap("UseItem1", 2);
+        Taps("UseItem1", 2);
         Tap("SetSowrd");
         Assert.Equal("up_st_14_sword_02", Held(1));
         Tap("UseItem2");
         Tap("SetSowrd");
-        Assert.Equal(new[] { "items_st_14_sword", "" }, new[] { Held(1), Held(2) });
-        Assert.Equal(Short(3), Said);
+        Assert.Equal(new[] { "items_st_14_sword", "-" }, new[] { Held(1), Held(2) });
+        Assert.Equal(St(3), Said);
         Tap("BtnClose2");
 
         // the sword beats the thief; conversation 1 (longer than 0) runs to its end, then WordsClose clears
         Assert.NotEqual(Conv(0).Length, Conv(1).Length);
         Tap("UseItem1");
         Tap("Character_ThiefA");
-        Assert.False(Shown("Character_ThiefA"));
+        Assert.False(Active("Character_ThiefA"));
         var lines = new List<string> { Said };
-        for (int i = 0; i < 9 && Shown("WordsAdbance"); i++) { Tap("WordsAdbance"); lines.Add(Said); }
+        for (int i = 0; i < 9 && Active("WordsAdbance"); i++) { Tap("WordsAdbance"); lines.Add(Said); }
         Assert.Equal(Conv(1), lines);
         Assert.False(Cleared);
         Tap("WordsClose");
@@ -222,10 +181,10 @@ public class Stages14To19Tests
         Opening(true);
 
         // the small knife cuts the necklace into three pearls
-        Take("ZoomSmallKinfe", "ItemSmallKinfe", Short(1), 1, "up_smallKinfe");
-        Assert.False(Shown("BgSmallKinfe"));
-        Take("ZoomNeklace", "ItemNeklace", Short(0), 2, "up_st_15_iteme_01");
-        Tap("UseItem2", 2);
+        Take("ZoomSmallKinfe", "ItemSmallKinfe", St(1), 1, "up_smallKinfe");
+        Assert.False(Active("BgSmallKinfe"));
+        Take("ZoomNeklace", "ItemNeklace", St(0), 2, "up_st_15_iteme_01");
+        Taps("UseItem2", 2);
         Tap("UseItem1");
         Tap("ItemNeklace");
         Assert.Equal(new[] { "up_st_15_iteme_02", "up_st_15_iteme_03", "up_st_15_iteme_04" }, new[] { Held(1), Held(2), Held(3) });
@@ -241,19 +200,19 @@ public class Stages14To19Tests
         Tap("SetPearl1");
         Tap("UseItem3");
         Tap("SetPearl2");
-        Assert.Equal(new[] { true, true, true }, new[] { Hit("PearlBtn0"), Hit("PearlBtn1"), Hit("PearlBtn2") });
+        Assert.Equal(new[] { true, true, true }, new[] { On("PearlBtn0"), On("PearlBtn1"), On("PearlBtn2") });
 
         // a wrong order shows the miss text and starts over; the right one opens the box
-        Tap("PearlBtn0", 5);
+        Taps("PearlBtn0", 5);
         Assert.Equal(Common(24), Said);
         Engine.Run(0.5f);
-        Assert.False(Hit("RightBoxCover"));
+        Assert.False(On("RightBoxCover"));
         foreach (int b in new[] { 2, 0, 1, 1, 0 }) Tap("PearlBtn" + b);
         Assert.Equal(Common(23), Said);
         Tap("RightBoxCover");
-        Assert.Equal(new[] { "up_5_box_03", "bg_5_box_02" }, new[] { Pic("RightBoxCover"), Pic("Gimmic_UpRightBox") });
-        Assert.False(Shown("CoverHint"));
-        Take("ZoomKinfe", "ItemKinfe", Short(3), 1, "up_knife");
+        Assert.Equal(new[] { "up_5_box_03", "bg_5_box_02" }, new[] { Sprite("RightBoxCover"), Sprite("Gimmic_UpRightBox") });
+        Assert.False(Active("CoverHint"));
+        Take("ZoomKinfe", "ItemKinfe", St(3), 1, "up_knife");
         Tap("BtnClose");
 
         // the thief is not beaten without the knife; with it WordsClose clears
@@ -300,15 +259,15 @@ public class Stages14To19Tests
         Assert.Equal(Common(24), Said);
         Engine.Run(0.5f);
         Assert.Equal(Common(27), Said);
-        Assert.False(Hit("RightBoxCover"));
+        Assert.False(On("RightBoxCover"));
         foreach (int d in new[] { 3, 1, 4, 1 }) Tap("RightBoxBtn" + d);
         Assert.Equal(Common(23), Said);
-        Assert.False(Hit("Gimmic_UpTenkey"));
+        Assert.False(On("Gimmic_UpTenkey"));
 
         // back to the box: open it, take the key
         Tap("BtnClose");
         Tap("RightBoxCover");
-        Assert.Equal(new[] { "up_5_box_03", "bg_5_box_02" }, new[] { Pic("RightBoxCover"), Pic("Gimmic_UpRightBox") });
+        Assert.Equal(new[] { "up_5_box_03", "bg_5_box_02" }, new[] { Sprite("RightBoxCover"), Sprite("Gimmic_UpRightBox") });
         Take("ZoomKey", "ItemKey", Common(26), 1, "up_st_5_key");
         Tap("BtnClose");
 
@@ -318,7 +277,7 @@ public class Stages14To19Tests
         Tap("UseItem1");
         Tap("DoorKey0");
         Done();
-        Assert.False(Shown("DoorKey0"));
+        Assert.False(Active("DoorKey0"));
     }
 
     static void Stage17Objects(StageScene x)
@@ -346,29 +305,29 @@ public class Stages14To19Tests
         Opening(true);
 
         // the apple is cut by the knife, not by itself
-        Take("ZoomKinfe", "ItemKinfe", Short(1), 1, "up_smallKinfe");
-        Take("ZoomApple", "ItemApple", Short(0), 2, "up_apple_01");
-        Assert.False(Shown("BgApple"));
-        Tap("UseItem2", 2);
+        Take("ZoomKinfe", "ItemKinfe", St(1), 1, "up_smallKinfe");
+        Take("ZoomApple", "ItemApple", St(0), 2, "up_apple_01");
+        Assert.False(Active("BgApple"));
+        Taps("UseItem2", 2);
         Tap("ItemApple");
-        Assert.Equal("up_apple_01", Pic("ItemApple"));
+        Assert.Equal("up_apple_01", Sprite("ItemApple"));
         Tap("UseItem1");
         Tap("ItemApple");
-        Assert.Equal(new[] { "", "up_apple_02", "up_apple_02" }, new[] { Held(1), Held(2), Pic("ItemApple") });
-        Assert.Equal(Short(2), Said);
+        Assert.Equal(new[] { "-", "up_apple_02", "up_apple_02" }, new[] { Held(1), Held(2), Sprite("ItemApple") });
+        Assert.Equal(St(2), Said);
         Tap("BtnClose2");
 
         // a wrong letter code leaves the box shut; the right one opens it; the key
         Tap("Gimmic_UpAjitLeftBox");
         Assert.Equal(Common(20), Said);
-        Tap("TenkeyBtnUp1", 3);
+        Taps("TenkeyBtnUp1", 3);
         Tap("TenkeyBtnUp0");
-        Tap("AjitLeftBoxCover");
-        Assert.Equal("up_5_box_01", Pic("AjitLeftBoxCover"));
-        Tap("TenkeyBtnUp3", 2);
+        Miss("AjitLeftBoxCover");
+        Assert.Equal("up_5_box_01", Sprite("AjitLeftBoxCover"));
+        Taps("TenkeyBtnUp3", 2);
         Assert.Equal(Common(23), Said);
         Tap("AjitLeftBoxCover");
-        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Pic("AjitLeftBoxCover"), Pic("Gimmic_UpAjitLeftBox") });
+        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Sprite("AjitLeftBoxCover"), Sprite("Gimmic_UpAjitLeftBox") });
         Take("ZoomKey", "ItemKey", Common(26), 1, "up_st_5_key");
         Tap("BtnClose");
 
@@ -408,24 +367,24 @@ public class Stages14To19Tests
     public void Stage18LeavesJoinedLetterCodeAndOnlyTheSwordBeatsTheStranger()
     {
         Play<Stage18>(18, Stage18Objects);
-        Opening(true, false);
+        Opening(true, int.MaxValue);
 
         // both leaf halves at once; the top half takes the bottom one, not itself
         Tap("Gimmic_UpLeaf");
-        Assert.Equal(Short(0), Said);
+        Assert.Equal(St(0), Said);
         Tap("GetLeaf");
         Assert.Equal(new[] { "up_leaf_01", "up_leaf_02" }, new[] { Held(1), Held(2) });
-        Tap("UseItem1", 2);
+        Taps("UseItem1", 2);
         Tap("ItemLeafTop");
         Assert.Equal("up_leaf_01", Held(1));
         Tap("UseItem2");
         Tap("ItemLeafTop");
-        Assert.Equal(new[] { "items_leaf_02", "" }, new[] { Held(1), Held(2) });
-        Assert.Equal(Short(1), Said);
+        Assert.Equal(new[] { "items_leaf_02", "-" }, new[] { Held(1), Held(2) });
+        Assert.Equal(St(1), Said);
         Tap("BtnClose2");
 
         // the jewel is taken as the jewel and does not beat the stranger
-        Take("ZoomJewel", "ItemJewel", Short(0), 2, "up_st_4_gem_1");
+        Take("ZoomJewel", "ItemJewel", St(0), 2, "up_st_4_gem_1");
         Tap("UseItem2");
         Tap("Character_Unknown");
         Assert.Equal(Conv(1)[0], Said);
@@ -435,14 +394,14 @@ public class Stages14To19Tests
         // a wrong letter code leaves the box shut; the right one opens it; the sword is taken as the sword
         Tap("Gimmic_UpAjitLeftBox");
         Assert.Equal(Common(20), Said);
-        Tap("TenkeyBtnUp0", 2);
-        Tap("AjitLeftBoxCover");
-        Assert.Equal("up_5_box_01", Pic("AjitLeftBoxCover"));
+        Taps("TenkeyBtnUp0", 2);
+        Miss("AjitLeftBoxCover");
+        Assert.Equal("up_5_box_01", Sprite("AjitLeftBoxCover"));
         Tap("TenkeyBtnUp1");
         Assert.Equal(Common(23), Said);
         Tap("AjitLeftBoxCover");
-        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Pic("AjitLeftBoxCover"), Pic("Gimmic_UpAjitLeftBox") });
-        Take("ZoomSowrd", "ItemSowrd", Short(2), 3, "up_sword");
+        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Sprite("AjitLeftBoxCover"), Sprite("Gimmic_UpAjitLeftBox") });
+        Take("ZoomSowrd", "ItemSowrd", St(2), 3, "up_sword");
         Assert.Equal("up_st_4_gem_1", Held(2));
         Tap("BtnClose");
 
@@ -479,24 +438,24 @@ public class Stages14To19Tests
     public void Stage19EightColourButtonsAndTheCaneForJaffer()
     {
         Play<Stage19>(19, Stage19Objects);
-        Opening(true);
+        Opening(true, 1);
 
         // eight taps bring a button round to its first colour; a wrong set of colours leaves the box shut
         Tap("Gimmic_UpAjitLeftBox");
         Assert.Equal(Common(20), Said);
-        Tap("ColorBtn1", 8);
+        Taps("ColorBtn1", 8);
         Assert.Equal(0f, s.Find("ColorBtn1").GetComponent<tk2dSprite>().color.r);
-        Tap("ColorBtn0", 3);
-        Tap("ColorBtn2", 5);
+        Taps("ColorBtn0", 3);
+        Taps("ColorBtn2", 5);
         Assert.Equal(150 / 255f, s.Find("ColorLamp2").GetComponent<tk2dSprite>().color.r, 4);
-        Tap("AjitLeftBoxCover");
-        Assert.Equal("up_5_box_01", Pic("AjitLeftBoxCover"));
+        Miss("AjitLeftBoxCover");
+        Assert.Equal("up_5_box_01", Sprite("AjitLeftBoxCover"));
         Tap("ColorBtn3");
         Assert.Equal(Common(23), Said);
         Tap("AjitLeftBoxCover");
-        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Pic("AjitLeftBoxCover"), Pic("Gimmic_UpAjitLeftBox") });
-        Assert.False(Shown("CoverHint"));
-        Take("ZoomStick", "ItemStick", Short(1), 1, "up_cane");
+        Assert.Equal(new[] { "up_5_box_03", "bg_11_box_02" }, new[] { Sprite("AjitLeftBoxCover"), Sprite("Gimmic_UpAjitLeftBox") });
+        Assert.False(Active("CoverHint"));
+        Take("ZoomStick", "ItemStick", St(1), 1, "up_cane");
         Tap("BtnClose");
 
         // Jaffer only talks until the cane is used on him
@@ -507,6 +466,6 @@ public class Stages14To19Tests
         Tap("UseItem1");
         Tap("Character_Jaffer");
         Done();
-        Assert.Equal("", Held(1));
+        Assert.Equal("-", Held(1));
     }
 }

@@ -2,68 +2,29 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneBuilder;
 
 // Stages 20-25 played from their scene's start conversation to their clear through PlayerAction taps,
 // touches and tilt (issue 7). Each builder adds the stage's own objects to the common scene.
-public class Stages20To25Tests
+public class Stages20To25Tests : StageTest
 {
-    StageScene s;
-    SerifText st, cm;
-
     // loads "stN" (and an "ED" scene after it for stage 25) and plays the start conversation to the ring zoom
-    void Load<T>(int n, Action<StageScene> own) where T : GameManager
+    void Play<T>(int n, Action<StageScene> own) where T : GameManager
     {
-        Engine.Reset();
-        Engine.AddScene("st" + n, SceneBuilder.Stage<T>(n, own));
+        Load<T>(n, own);
         if (n == 25) Engine.AddScene("ED", () => new GameObject("EndingRoot"));
-        Application.LoadLevel("st" + n);
-        s = SceneBuilder.Scene;
-        st = s.Serif.p_gameData.p_serifData.p_stageSerif[n - 1];
-        cm = s.Serif.p_gameData.p_serifData.p_commomSerif;
-        Engine.Run(2f);
-        string[] lines = st.p_conversation[0].p_longSerif;
-        Assert.Equal(lines[0], Said());
-        for (int i = 1; i < lines.Length; i++)
-        {
-            Assert.False(Up("UpRing"));
-            Tap("WordsAdbance");
-            Assert.Equal(lines[i], Said());
-        }
-        Assert.True(Up("UpRing"));
-        Tap("WordsClose");
-        Assert.False(Up("UpRing"));
+        Opening(true);
     }
 
-    GameObject O(string name) { return s.Find(name); }
-    void Tap(string name, float wait = 0.5f) { Assert.True(Engine.Tap(O(name)), name); Engine.Run(wait); }
-    string Said() { return s.Serif.wordsText.text; }
-    string S(int i) { return st.p_shortTextData[i].p_shortSerif; }
-    string C(int i) { return cm.p_shortTextData[i].p_shortSerif; }
-    bool Up(string view) { return O(view).transform.position.y == 480f; }
-    bool On(string name) { return O(name).GetComponent<Collider>().enabled; }
-    bool Shown(string name) { return O(name).GetComponent<Renderer>().enabled; }
-    float Alpha(string name) { return O(name).GetComponent<tk2dSprite>().color.a; }
-    string Sprite(string name) { return O(name).GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
-    bool Cleared(int n) { return PlayerPrefs.GetString("ClearStage" + n) == "Clear"; }
-    void NoErrors() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error") || l.StartsWith("Exception")); }
-    string[] Held()
-    {
-        return Enumerable.Range(1, 4).Select(k => Shown("UseItem" + k) ? Sprite("UseItem" + k) : "-").ToArray();
-    }
-    void Use(string item)
-    {
-        int k = Array.IndexOf(Held(), item);
-        Assert.True(k >= 0, item);
-        Tap("UseItem" + (k + 1));
-    }
+    string[] Held() { return Enumerable.Range(1, 4).Select(Held).ToArray(); }
     // "ZoomX" opens the item view (its line), "ItemX" takes the item and hides the zoom object
     void Take(string zoom, string item, string sprite, string said)
     {
         Tap(zoom);
-        Assert.Equal(said, Said());
+        Assert.Equal(said, Said);
         Tap(item);
         Assert.Contains(sprite, Held());
-        Assert.False(O(zoom).activeSelf);
+        Assert.False(Active(zoom));
     }
     void Dial(params int[] taps)
     {
@@ -71,23 +32,20 @@ public class Stages20To25Tests
             for (int t = 0; t < taps[i]; t++) Tap("TenkeyBtnUp" + i, 0.05f);
     }
     // the lamp key only opens its code zoom until the code is in; then it clears the stage
-    void LampKey(int n, Action enterCode)
+    void LampKey(Action enterCode)
     {
         Tap("Gimmic_UpLamp");
-        Assert.Equal(C(29), Said());
+        Assert.Equal(Common(29), Said);
         Tap("ZoomLampKey");
-        Assert.True(Up("UpLampKey"));
-        Assert.False(Cleared(n));
+        Assert.True(Open("UpLampKey"));
+        Assert.False(Cleared);
         enterCode();
-        Assert.Equal(C(23), Said());
+        Assert.Equal(Common(23), Said);
         Tap("BtnClose");
-        Assert.True(Up("UpLamp"));
-        Assert.True(Engine.Tap(O("ZoomLampKey")));
-        Assert.True(Cleared(n));
-        NoErrors();
+        Assert.True(Open("UpLamp"));
+        Assert.True(Engine.Tap(s.Find("ZoomLampKey")));
+        Done();
     }
-
-    static void Set(object target, string field, object value) { SceneBuilder.Set(target, field, value); }
 
     // room 0: the lamp; its zoom "UpLamp" holds the lamp key; "UpLampKey" holds a tenkey of n dials (down buttons
     // only for numbers: the letter and mark stages override only the up step)
@@ -152,18 +110,18 @@ public class Stages20To25Tests
     [Fact]
     public void Stage20ThreeCoinsInTheAnswersOrderOpenTheWayOut()
     {
-        Load<Stage20>(20, St20);
+        Play<Stage20>(20, St20);
         int[] said = { 3, 1, 2, 8 };
-        for (int i = 0; i < 4; i++) Take("Zoom" + Coins[i] + "Coin", "Item" + Coins[i] + "Coin", CoinItems[i], S(said[i]));
+        for (int i = 0; i < 4; i++) Take("Zoom" + Coins[i] + "Coin", "Item" + Coins[i] + "Coin", CoinItems[i], St(said[i]));
         Assert.Equal(CoinItems, Held());
         Tap("BtnReturn");
-        Assert.True(Up("UpAjitMouth"));
-        Assert.Equal(S(0), Said());
+        Assert.True(Open("UpAjitMouth"));
+        Assert.Equal(St(0), Said);
 
         // a wrong set of three: refused, and all four coins come back
         for (int i = 0; i < 3; i++) { Use(CoinItems[i]); Tap("SetCoin" + i); }
         Assert.Equal("up_st_20_iteme_03_d", Sprite("BgCoin0"));
-        Assert.Equal(C(24), Said());
+        Assert.Equal(Common(24), Said);
         Engine.Run(0.5f);
         Assert.Equal(CoinItems, Held());
         Assert.True(On("SetCoin0"));
@@ -173,19 +131,18 @@ public class Stages20To25Tests
         // fire, gold, silver: the sun mark shows, the rock fades, the way out opens
         int[] order = { 1, 0, 3 };
         for (int j = 0; j < 3; j++) { Use(CoinItems[order[j]]); Tap("SetCoin" + j); }
-        Assert.Equal(C(23), Said());
-        Assert.False(Up("UpAjitMouth"));
+        Assert.Equal(Common(23), Said);
+        Assert.False(Open("UpAjitMouth"));
         Engine.Run(2f);
-        Assert.Equal(S(7), Said());
+        Assert.Equal(St(7), Said);
         Assert.Equal(0f, Alpha("AjitMouthRock"));
         Assert.True(On("ClearColldier"));
         Assert.Equal(new[] { "-", "-", CoinItems[2], "-" }, Held());
         Tap("BtnReturn");
-        Assert.Equal(S(7), Said());
-        Assert.False(Cleared(20));
-        Assert.True(Engine.Tap(O("ClearColldier")));
-        Assert.True(Cleared(20));
-        NoErrors();
+        Assert.Equal(St(7), Said);
+        Assert.False(Cleared);
+        Assert.True(Engine.Tap(s.Find("ClearColldier")));
+        Done();
     }
 
     // room 0: lamp (key loose until the screw is set), market box with screws, water cup; tilt on, swipe off
@@ -211,22 +168,22 @@ public class Stages20To25Tests
     [Fact]
     public void Stage21ScrewWaterTiltAndLetterCodeClear()
     {
-        Load<Stage21>(21, St21);
+        Play<Stage21>(21, St21);
         Tap("Gimmic_UpLamp");
-        Assert.Equal(S(3), Said());
-        Tap("ZoomLampKey");
-        Assert.False(Up("UpLampKey"));
+        Assert.Equal(St(3), Said);
+        Miss("ZoomLampKey");
+        Assert.False(Open("UpLampKey"));
         Tap("BtnClose");
 
         Tap("Gimmic_UpMarketBox");
-        Assert.Equal(S(2), Said());
-        Take("BoxScrew1", "ItemScrew", "up_screw_04", S(1));
-        Assert.Equal(C(9), Said());
+        Assert.Equal(St(2), Said);
+        Take("BoxScrew1", "ItemScrew", "up_screw_04", St(1));
+        Assert.Equal(Common(9), Said);
         Tap("BtnClose");
         Tap("Gimmic_UpLamp");
         Use("up_screw_04");
         Tap("SetScrew");
-        Assert.Equal("直ったみたいだよ！", Said());
+        Assert.Equal("直ったみたいだよ！", Said);
         Assert.True(Shown("SetScrew") && On("ZoomLampKey"));
         Assert.Equal(new[] { "-", "-", "-", "-" }, Held());
         Tap("BtnClose");
@@ -237,7 +194,7 @@ public class Stages20To25Tests
         Assert.Equal(1f, Alpha("InsideWater"));
         Engine.Acceleration = new Vector3(0.3f, 0, 0);
         Tap("Gimmic_UpWaterCup");
-        Assert.Equal(S(0), Said());
+        Assert.Equal(St(0), Said);
         Assert.Equal(1f, Alpha("InsideWater"));
         Engine.Acceleration = new Vector3(-0.6f, 0, 0);
         Engine.Run(1f);
@@ -247,7 +204,7 @@ public class Stages20To25Tests
         Assert.Equal(PlayerAction.isUseAccelerate.取得しない, s.Player.p_加速度は必要か);
         Tap("BtnClose");
 
-        LampKey(21, () =>
+        LampKey(() =>
         {
             Dial(2, 0, 1);
             Assert.Equal("alphabet_02", Sprite("TenkeyNumber0"));
@@ -270,24 +227,24 @@ public class Stages20To25Tests
     [Fact]
     public void Stage22ClothWipesTheDeskAndTheCodeClears()
     {
-        Load<Stage22>(22, St22);
+        Play<Stage22>(22, St22);
         Tap("Gimmic_UpDesk");
-        Assert.Equal(S(1), Said());
+        Assert.Equal(St(1), Said);
         Tap("OnDeskWater", 1f);
         Assert.Equal(1f, Alpha("OnDeskWater"));
         Tap("BtnClose");
 
-        Take("ZoomCloth", "ItemCloth", "up_st_14_cloth", S(0));
-        Assert.False(O("BgCloth").activeSelf);
+        Take("ZoomCloth", "ItemCloth", "up_st_14_cloth", St(0));
+        Assert.False(Active("BgCloth"));
         Tap("Gimmic_UpDesk");
         Use("up_st_14_cloth");
         Tap("OnDeskWater", 1f);
         Assert.Equal(0f, Alpha("OnDeskWater"));
-        Assert.Equal(S(2), Said());
+        Assert.Equal(St(2), Said);
         Assert.DoesNotContain("up_st_14_cloth", Held());
         Tap("BtnClose");
 
-        LampKey(22, () =>
+        LampKey(() =>
         {
             Tap("TenkeyBtnUp0");
             Tap("TenkeyBtnDown1");
@@ -309,24 +266,24 @@ public class Stages20To25Tests
     [Fact]
     public void Stage23LeafSetAndMarkCodeClear()
     {
-        Load<Stage23>(23, St23);
+        Play<Stage23>(23, St23);
         Tap("Gimmic_UpCushion");
-        Assert.Equal(S(0), Said());
+        Assert.Equal(St(0), Said);
         Tap("SetLeaf");
         Assert.False(Shown("SetLeaf"));
         Tap("BtnClose");
 
-        Take("ZoomLeaf", "ItemLeaf", "up_items_02", S(1));
+        Take("ZoomLeaf", "ItemLeaf", "up_items_02", St(1));
         Tap("Gimmic_UpCushion");
         Use("up_items_02");
         Tap("SetLeaf");
         Assert.True(Shown("SetLeaf"));
         Assert.False(On("SetLeaf"));
-        Assert.Equal(S(3), Said());
+        Assert.Equal(St(3), Said);
         Tap("BtnClose");
 
         // marks run 0..6: the seventh tap comes back to 0
-        LampKey(23, () =>
+        LampKey(() =>
         {
             Dial(6, 7, 2);
             Assert.Equal("mark_06", Sprite("TenkeyNumber0"));
@@ -378,15 +335,15 @@ public class Stages20To25Tests
     [Fact]
     public void Stage24CandlesLitAndUpDownOrderClear()
     {
-        Load<Stage24>(24, St24);
-        Take("ZoomRoomCandle", "ItemRoomCandle", "up_st_24_items", S(0));
-        Assert.False(O("BgRoomCandle").activeSelf);
+        Play<Stage24>(24, St24);
+        Take("ZoomRoomCandle", "ItemRoomCandle", "up_st_24_items", St(0));
+        Assert.False(Active("BgRoomCandle"));
         Tap("BgCave");
         Assert.Equal(3, s.Btn.p_stageState);
 
         // a candle stays unlit without the room candle selected; two lit candles show the floor hint
         Tap("Gimmic_UpLeftCandle");
-        Assert.Equal(C(12), Said());
+        Assert.Equal(Common(12), Said);
         Tap("LeftCandle");
         Assert.Equal("up_5_candle_off", Sprite("LeftCandle"));
         Use("up_st_24_items");
@@ -400,7 +357,7 @@ public class Stages20To25Tests
         Assert.Equal(1f, Alpha("FloorHint"));
         Tap("BtnClose");
         Tap("Gimmic_UpFloor");
-        Assert.Equal(S(1), Said());
+        Assert.Equal(St(1), Said);
         Tap("BtnClose");
 
         Tap("BtnReturn");
@@ -409,30 +366,30 @@ public class Stages20To25Tests
         foreach (string side in new[] { "Left", "Right" })
         {
             Tap("Gimmic_UpAjit" + side + "Candle");
-            Assert.Equal(C(21), Said());
+            Assert.Equal(Common(21), Said);
             Tap("Ajit" + side + "Candle", 1f);
             Tap("BtnClose");
         }
         Assert.DoesNotContain("up_st_24_items", Held());
         Assert.Equal(1f, Alpha("AjitBgFloorHint"));
         Tap("Gimmic_UpAjitFloor");
-        Assert.Equal(S(1), Said());
+        Assert.Equal(St(1), Said);
         Tap("BtnClose");
         Tap("BtnReturn");
         Tap("GoToPrison");
         Assert.Equal(0, s.Btn.p_stageState);
 
-        LampKey(24, () =>
+        LampKey(() =>
         {
             // a wrong order is refused and starts over
             for (int i = 0; i < 5; i++) Tap("UpDownBtn" + i, 0.05f);
-            Assert.Equal(C(24), Said());
+            Assert.Equal(Common(24), Said);
             Engine.Run(1f);
-            Assert.Equal(C(29), Said());
+            Assert.Equal(Common(29), Said);
             Tap("BtnClose");
             Tap("ZoomLampKey");
-            Assert.True(Up("UpLampKey"));
-            Assert.False(Cleared(24));
+            Assert.True(Open("UpLampKey"));
+            Assert.False(Cleared);
             foreach (int i in new[] { 3, 1, 4, 0, 2 }) Tap("UpDownBtn" + i, 0.05f);
             Assert.False(On("UpDownBtn0"));
         });
@@ -466,41 +423,41 @@ public class Stages20To25Tests
     [Fact]
     public void Stage25BananaFloorAndLetterCodeClearThenTheEnding()
     {
-        Load<Stage25>(25, St25);
+        Play<Stage25>(25, St25);
         const string banana = "up_st_25_items_01", peeled = "up_st_25_items_02";
-        Take("ZoomBanana", "ItemBanana", banana, S(0));
-        Assert.False(O("BgBanana").activeSelf);
+        Take("ZoomBanana", "ItemBanana", banana, St(0));
+        Assert.False(Active("BgBanana"));
 
         // reopened from the item box; a right swipe is refused, a left one peels it
         Use(banana);
         Tap("UseItem1");
-        Assert.True(Up("Item_" + banana));
-        Vector2 p = Engine.ScreenPoint(O("ItemBanana")), d = new Vector2(150, 0);
+        Assert.True(Open("Item_" + banana));
+        Vector2 p = Engine.ScreenPoint(s.Find("ItemBanana")), d = new Vector2(150, 0);
         Engine.Swipe(p - d, p + d);
         Engine.Run(0.5f);
         Assert.Equal(new[] { banana, "-", "-", "-" }, Held());
         Engine.Swipe(p + d, p - d);
         Engine.Run(0.5f);
         Assert.Equal(new[] { peeled, "-", "-", "-" }, Held());
-        Assert.True(Up("Item_" + peeled));
-        Assert.Equal(S(1), Said());
+        Assert.True(Open("Item_" + peeled));
+        Assert.Equal(St(1), Said);
         Assert.Equal(PlayerAction.isUseSwipe.使用しない, s.Player.p_スワイプを使うか);
         Tap("BtnClose2");
 
         // floor letters run 0..5 (the sixth tap comes back); the answer shows the coloured floor
         Tap("Gimmic_UpFloor");
-        Assert.Equal(S(2), Said());
+        Assert.Equal(St(2), Said);
         foreach (var (i, n) in new[] { (0, 2), (1, 6), (2, 5), (3, 1) })
             for (int t = 0; t < n; t++) Tap("FloorTenkeyAlphabet" + i, 0.05f);
         Assert.Equal("st_25_font_01", Sprite("FloorTenkeyAlphabet1"));
         Assert.Equal("st_25_font_06", Sprite("FloorTenkeyAlphabet2"));
         Engine.Run(1f);
-        Assert.Equal(S(3), Said());
+        Assert.Equal(St(3), Said);
         Assert.Equal(1f, Alpha("FloorTenkeyColor0"));
         Assert.False(On("FloorTenkeyAlphabet0"));
         Tap("BtnClose");
 
-        LampKey(25, () => Dial(1, 2, 0));
+        LampKey(() => Dial(1, 2, 0));
         Assert.Equal("st25", Application.loadedLevelName);
         Engine.Run(3.5f);
         Assert.Equal("ED", Application.loadedLevelName);

@@ -1,34 +1,10 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 // Stages 2-7 each played from the scene's start to its clear through PlayerAction taps and swipes (issue 4).
-public class Stages2To7Tests
+public class Stages2To7Tests : StageTest
 {
-    StageScene s;
-    SerifText st, common;
-
-    void Load<T>(int n, Action<StageScene> own) where T : GameManager
-    {
-        s = SceneBuilder.Load<T>(n, own);
-        st = s.Serif.p_gameData.p_serifData.p_stageSerif[n - 1];
-        common = s.Serif.p_gameData.p_serifData.p_commomSerif;
-        Engine.Run(2f);
-    }
-
-    // taps each object at its collider's centre; it must be on screen and be what the tap hits
-    void Tap(params string[] names)
-    {
-        foreach (string n in names)
-        {
-            int from = Engine.Log.Count;
-            Assert.True(Engine.Tap(s.Find(n)), n + " is off screen");
-            Assert.True(Engine.Log.Skip(from).Any(l => l.Contains("Hit Name =======" + n + " (")), n + " was not hit");
-            Engine.Run(0.5f);
-        }
-    }
-
     void Swipe(string name, float dx)
     {
         Vector2 p = Engine.ScreenPoint(s.Find(name));
@@ -36,48 +12,10 @@ public class Stages2To7Tests
         Engine.Run(0.3f);
     }
 
-    string Said() { return s.Serif.wordsText.text; }
-    string St(int i) { return st.p_shortTextData[i].p_shortSerif; }
-    string Common(int i) { return common.p_shortTextData[i].p_shortSerif; }
-    string Sprite(string n) { return s.Find(n).GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
-    bool On(string n) { return s.Find(n).GetComponent<Collider>().enabled; }
-    bool Shown(string n) { return s.Find(n).GetComponent<Renderer>().enabled; }
-
-    // the item box (1-4) showing that item, 0 if none
-    int Slot(string item)
+    // the clear is saved and the joint screen shows
+    void Won()
     {
-        for (int i = 1; i <= 4; i++)
-            if (Shown("UseItem" + i) && Sprite("UseItem" + i) == item) return i;
-        return 0;
-    }
-
-    void Use(string item)
-    {
-        int k = Slot(item);
-        Assert.True(k > 0, item + " is not held");
-        Tap("UseItem" + k);
-    }
-
-    // the start conversation: line 0 (pattern B) or every line through WordsAdbance (pattern A), the ring zoom open, then closed
-    void StartConversation(bool advance, string close = "WordsClose")
-    {
-        string[] lines = st.p_conversation[0].p_longSerif;
-        GameObject ring = s.Find("UpRing");
-        Assert.Equal(lines[0], Said());
-        for (int i = 1; advance && i < lines.Length; i++)
-        {
-            Tap("WordsAdbance");
-            Assert.Equal(lines[i], Said());
-        }
-        Assert.Equal(new Vector2(320, 480), (Vector2)ring.transform.position);
-        Tap(close);
-        Assert.NotEqual(480f, ring.transform.position.y);
-        Assert.False(s.Serif.words.activeSelf);
-    }
-
-    void Cleared(int n)
-    {
-        Assert.Equal("Clear", PlayerPrefs.GetString("ClearStage" + n));
+        Assert.True(Cleared);
         Assert.True(s.Joint.activeSelf);
     }
 
@@ -85,90 +23,89 @@ public class Stages2To7Tests
     public void Stage2LaundrySwipeTenkeyBarAndKeyOnTheRock()
     {
         Load<Stage2>(2, Stage2Objects);
-        StartConversation(false);
+        Opening(false, close: "WordsClose");
         Tap("Gimmic_UpLaundry");
         Swipe("Laundry", -200);
         Assert.Equal("up_6_faundry_01", Sprite("Laundry"));
-        Assert.False(s.Find("LaundryNo1").activeSelf);
+        Assert.False(Active("LaundryNo1"));
         Swipe("Laundry", 200);
         Assert.Equal("up_6_faundry_02", Sprite("Laundry"));
-        Assert.True(s.Find("LaundryNo1").activeSelf);
+        Assert.True(Active("LaundryNo1"));
         Assert.Equal(PlayerAction.isUseSwipe.使用しない, s.Player.p_スワイプを使うか);
 
-        Tap("BtnClose", "BtnRight", "Gimmic_UpMarketBox");
-        Assert.Equal(Common(9), Said());
-        Tap("TenkeyBtnUp0", "TenkeyBtnUp0", "TenkeyBtnDown1");
+        Taps("BtnClose", "BtnRight", "Gimmic_UpMarketBox");
+        Assert.Equal(Common(9), Said);
+        Taps("TenkeyBtnUp0", "TenkeyBtnUp0", "TenkeyBtnDown1");
         Assert.False(On("OpenMarketBox"));
         Tap("TenkeyBtnUp2");
-        Assert.Equal(St(5), Said());
+        Assert.Equal(St(5), Said);
         Assert.True(On("OpenMarketBox"));
         Assert.False(On("TenkeyBtnUp0"));
-        Tap("OpenMarketBox", "ZoomBar");
-        Assert.Equal(St(1), Said());
-        Tap("ItemBar", "BtnClose");
+        Taps("OpenMarketBox", "ZoomBar");
+        Assert.Equal(St(1), Said);
+        Taps("ItemBar", "BtnClose");
         Assert.Equal(1, Slot("up_bar"));
 
         // the key on the roof is out of reach without the bar
         Tap("ZoomKey");
-        Assert.Equal("高すぎて取れそうにないね...", Said());
-        Assert.NotEqual(480f, s.Find("Item_up_st_2_key").transform.position.y);
+        Assert.Equal("高すぎて取れそうにないね...", Said);
+        Assert.False(Open("Item_up_st_2_key"));
         Engine.Run(0.5f);
         Use("up_bar");
         Tap("ZoomKey");
-        Assert.Equal(St(2), Said());
+        Assert.Equal(St(2), Said);
         Tap("ItemKey");
         Assert.Equal(0, Slot("up_bar"));
-        Tap("BtnLeft", "Gimmic_UpRock");
-        Assert.Equal(St(4), Said());
+        Taps("BtnLeft", "Gimmic_UpRock");
+        Assert.Equal(St(4), Said);
         Use("up_st_2_key");
         Tap("KeyHole");
         Assert.True(Shown("OnRockKey"));
-        Cleared(2);
+        Won();
     }
 
     [Fact]
     public void Stage3PanelOrderOpensTheBoxAndTheKeyClearsIt()
     {
         Load<Stage3>(3, Stage3Objects);
-        StartConversation(true);
-        Tap("BtnRight", "Gimmic_UpMarketBox");
+        Opening(true, 0);
+        Taps("BtnRight", "Gimmic_UpMarketBox");
 
         // a wrong order resets the panels
-        Tap("PanelBtn0", "PanelBtn1", "PanelBtn2", "PanelBtn3");
-        Assert.Equal(Common(24), Said());
+        Taps("PanelBtn0", "PanelBtn1", "PanelBtn2", "PanelBtn3");
+        Assert.Equal(Common(24), Said);
         Engine.Run(0.5f);
-        Assert.Equal(Common(9), Said());
+        Assert.Equal(Common(9), Said);
         Assert.All(Enumerable.Range(0, 4), i => { Assert.True(On("PanelBtn" + i)); Assert.Equal("up_st_3_trout_1", Sprite("PanelBtn" + i)); });
         Assert.False(On("OpenMarketBox"));
 
-        Tap("PanelBtn2", "PanelBtn0", "PanelBtn3", "PanelBtn1");
-        Assert.Equal(St(5), Said());
-        Tap("OpenMarketBox", "ZoomKey");
-        Assert.Equal(St(2), Said());
-        Tap("ItemKey", "BtnClose", "BtnLeft", "Gimmic_UpRock");
-        Assert.Equal(St(4), Said());
+        Taps("PanelBtn2", "PanelBtn0", "PanelBtn3", "PanelBtn1");
+        Assert.Equal(St(5), Said);
+        Taps("OpenMarketBox", "ZoomKey");
+        Assert.Equal(St(2), Said);
+        Taps("ItemKey", "BtnClose", "BtnLeft", "Gimmic_UpRock");
+        Assert.Equal(St(4), Said);
         Use("up_st_3_key");
         Tap("KeyHole");
         Assert.True(Shown("OnRockKey"));
-        Cleared(3);
+        Won();
     }
 
     [Fact]
     public void Stage4GemsInOrderKnifeOnTheChainsAndTheCarpet()
     {
         Load<Stage4>(4, Stage4Objects);
-        Assert.False(s.Find("WordsClose").activeSelf);
-        StartConversation(false, "BtnClose");
+        Opening(false);
         Tap("ZoomJewelPurple");
-        Assert.Equal(St(0), Said());
-        Tap("ItemJewelPurple", "BtnRight", "ZoomJewelRed", "ItemJewelRed", "ZoomJewelYellow", "ItemJewelYellow");
-        Tap("BtnLeft", "BgCave", "Gimmic_UpLeftBox");
-        Assert.Equal(Common(11), Said());
+        Assert.Equal(St(0), Said);
+        Taps("ItemJewelPurple", "BtnRight", "ZoomJewelRed", "ItemJewelRed", "ZoomJewelYellow", "ItemJewelYellow");
+        Taps("BtnLeft", "BgCave", "Gimmic_UpLeftBox");
+        Assert.Equal(Common(11), Said);
 
         // a wrong order gives the gems back
         string[] gems = { "up_st_4_gem_3", "up_st_4_gem_1", "up_st_4_gem_2" };
         for (int i = 0; i < 3; i++) { Use(gems[i]); Tap("SetJewel" + i); }
-        Assert.Equal("違うみたいだ…", Said());
+        Assert.Equal("違うみたいだ…", Said);
         Assert.True(Shown("SetJewel0"));
         Engine.Run(0.5f);
         Assert.All(gems, g => Assert.True(Slot(g) > 0));
@@ -176,16 +113,16 @@ public class Stages2To7Tests
         Assert.False(On("BoxCover"));
 
         for (int i = 0; i < 3; i++) { Use("up_st_4_gem_" + (i + 1)); Tap("SetJewel" + i); }
-        Assert.Equal(St(2), Said());
-        Tap("BoxCover", "ZoomKinfe");
-        Assert.Equal(St(1), Said());
-        Tap("ItemKinfe", "BtnClose", "Gimmic_UpCarpet");
+        Assert.Equal(St(2), Said);
+        Taps("BoxCover", "ZoomKinfe");
+        Assert.Equal(St(1), Said);
+        Taps("ItemKinfe", "BtnClose", "Gimmic_UpCarpet");
         Use("up_knife");
         Tap("Chain0");
         Engine.Run(1f);
-        Assert.False(s.Find("Chain1").activeSelf);
+        Assert.False(Active("Chain1"));
         Tap("Carpet");
-        Cleared(4);
+        Won();
     }
 
     [Fact]
@@ -195,112 +132,105 @@ public class Stages2To7Tests
         Assert.False(s.Serif.words.activeSelf);
         Assert.True(Engine.Tap(s.Find("Gimmic_UpRock")));
         Engine.Run(0.5f);
-        Assert.NotEqual(480f, s.Find("UpRock").transform.position.y);
+        Assert.False(Open("UpRock"));
         Tap("CloseAnnounce");
         Engine.Run(0.5f);
-        StartConversation(true);
+        Opening(true);
 
-        Tap("BtnRight", "ZoomPickel");
-        Assert.Equal(St(0), Said());
-        Tap("ItemPickel", "BtnLeft", "Gimmic_UpRock");
-        Assert.Equal(St(2), Said());
+        Taps("BtnRight", "ZoomPickel");
+        Assert.Equal(St(0), Said);
+        Taps("ItemPickel", "BtnLeft", "Gimmic_UpRock");
+        Assert.Equal(St(2), Said);
         Use("up_ice_ax");
         Tap("RockCrack");
-        Assert.Equal(St(3), Said());
+        Assert.Equal(St(3), Said);
         Assert.Equal(0, Slot("up_ice_ax"));
         Tap("ZoomBtnBox");
-        Assert.Equal(St(4), Said());
+        Assert.Equal(St(4), Said);
 
         // a wrong colour code is refused and starts over
-        Tap("ColorBtn0", "ColorBtn0", "ColorBtn0", "ColorBtn0");
-        Assert.Equal(Common(24), Said());
+        Taps("ColorBtn0", "ColorBtn0", "ColorBtn0", "ColorBtn0");
+        Assert.Equal(Common(24), Said);
         Engine.Run(0.6f);
         Assert.False(On("DesertBoxCover"));
-        Tap("ColorBtn2", "ColorBtn0", "ColorBtn3", "ColorBtn1");
-        Assert.Equal(Common(23), Said());
-        Tap("DesertBoxCover", "ZoomKey");
-        Assert.Equal(Common(26), Said());
+        Taps("ColorBtn2", "ColorBtn0", "ColorBtn3", "ColorBtn1");
+        Assert.Equal(Common(23), Said);
+        Taps("DesertBoxCover", "ZoomKey");
+        Assert.Equal(Common(26), Said);
         Tap("ItemKey");
-        Assert.Equal(St(5), Said());
-        Tap("BtnClose", "BtnClose", "BtnRight", "GoToPrincessRoom");
+        Assert.Equal(St(5), Said);
+        Taps("BtnClose", "BtnClose", "BtnRight", "GoToPrincessRoom");
         Use("up_st_5_key");
         Tap("DoorKey0");
-        Cleared(5);
+        Won();
     }
 
     [Fact]
     public void Stage6JugOnTheFlowerTenkeyInTheRightBoxAndTheDoor()
     {
         Load<Stage6>(6, Stage6Objects);
-        Assert.False(s.Find("WordsClose").activeSelf);
-        StartConversation(false, "BtnClose");
+        Opening(false);
         // its announcement's close names no Stage6 coroutine: the engine logs it and the stage goes on
         Tap("CloseAnnounce");
         Assert.Contains("Error: Coroutine 'HideAnnounce' couldn't be started!", Engine.Log);
-        Tap("BtnRight", "ZoomWatering");
-        Assert.Equal(St(2), Said());
-        Tap("ItemWatering", "GoToPrincessRoom", "Gimmic_UpTabel");
-        Assert.Equal(St(5), Said());
+        Taps("BtnRight", "ZoomWatering");
+        Assert.Equal(St(2), Said);
+        Taps("ItemWatering", "GoToPrincessRoom", "Gimmic_UpTabel");
+        Assert.Equal(St(5), Said);
         Use("up_jug");
         Tap("Flower");
-        Assert.Equal(St(6), Said());
+        Assert.Equal(St(6), Said);
         Assert.Equal("up_st_7_flower_02", Sprite("BgFlower"));
         Assert.Equal(0, Slot("up_jug"));
 
-        Tap("BtnClose", "BtnReturn", "BtnLeft", "BgCave", "BtnRight", "Gimmic_UpRightBox");
-        Assert.Equal(St(1), Said());
-        Tap("TenkeyBtn0", "TenkeyBtn1", "TenkeyBtn1", "TenkeyBtn1", "TenkeyBtn2");
+        Taps("BtnClose", "BtnReturn", "BtnLeft", "BgCave", "BtnRight", "Gimmic_UpRightBox");
+        Assert.Equal(St(1), Said);
+        Taps("TenkeyBtn0", "TenkeyBtn1", "TenkeyBtn1", "TenkeyBtn1", "TenkeyBtn2");
         Assert.False(On("ZoomKey"));
         Tap("TenkeyBtn2");
-        Assert.Equal(St(0), Said());
+        Assert.Equal(St(0), Said);
         Engine.Run(0.2f);
-        Assert.False(s.Find("Tenkey").activeSelf);
+        Assert.False(Active("Tenkey"));
         Assert.Equal("bg_5_box_02", Sprite("Gimmic_UpRightBox"));
         Tap("ZoomKey");
-        Assert.Equal(Common(26), Said());
-        Tap("ItemKey", "BtnClose", "BtnLeft", "BtnReturn", "BtnRight", "GoToPrincessRoom");
+        Assert.Equal(Common(26), Said);
+        Taps("ItemKey", "BtnClose", "BtnLeft", "BtnReturn", "BtnRight", "GoToPrincessRoom");
 
         // the door stays shut unless the key is selected
         Tap("DoorKey0");
-        Assert.True(s.Find("DoorKey0").activeSelf);
+        Assert.True(Active("DoorKey0"));
         Use("up_st_5_key");
         Tap("DoorKey0");
-        Cleared(6);
+        Won();
     }
 
     [Fact]
     public void Stage7KeyChainSwipesInOrderAndTheDoor()
     {
         Load<Stage7>(7, Stage7Objects);
-        Assert.False(s.Find("WordsClose").activeSelf);
-        StartConversation(false, "BtnClose");
-        Tap("BgCave", "Gimmic_UpLeftBox");
-        Assert.Equal(St(0), Said());
+        Opening(false);
+        Taps("BgCave", "Gimmic_UpLeftBox");
+        Assert.Equal(St(0), Said);
 
         // five rights: the second should have been a left, so the fifth shows the miss and starts over
         for (int i = 0; i < 5; i++) Swipe("KeyChain", 200);
-        Assert.Equal(St(2), Said());
+        Assert.Equal(St(2), Said);
         Engine.Run(0.6f);
-        Assert.Equal(St(0), Said());
-        Assert.True(s.Find("KeyChain").activeSelf);
+        Assert.Equal(St(0), Said);
+        Assert.True(Active("KeyChain"));
 
         foreach (float dx in new float[] { 200, -200, 200, 200, 200 }) Swipe("KeyChain", dx);
-        Assert.Equal(St(1), Said());
-        Assert.False(s.Find("KeyChain").activeSelf);
+        Assert.Equal(St(1), Said);
+        Assert.False(Active("KeyChain"));
         Tap("ZoomKey");
-        Assert.Equal(Common(26), Said());
-        Tap("ItemKey", "BtnClose", "BtnReturn", "BtnRight", "GoToPrincessRoom");
+        Assert.Equal(Common(26), Said);
+        Taps("ItemKey", "BtnClose", "BtnReturn", "BtnRight", "GoToPrincessRoom");
         Use("up_st_5_key");
         Tap("DoorKey0");
-        Cleared(7);
+        Won();
     }
 
     // ---- the stages' own scene objects (rooms x = 1000*i, shown at 0; zoom children are offsets from the screen centre)
-
-    static void F(StageScene s, params object[] kv)
-    {
-        for (int i = 0; i < kv.Length; i += 2) SceneBuilder.Set(s.Game, (string)kv[i], kv[i + 1]);
-    }
 
     static tk2dSprite[] Row(StageScene s, GameObject p, string name, int n, float y, string sprite, float w = 100)
     {

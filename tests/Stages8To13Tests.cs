@@ -3,63 +3,10 @@ using UnityEngine;
 using Xunit;
 
 // Stages 8-13, each played from its scene's start to its clear through PlayerAction taps, tilt and swipes (issue 5).
-public class Stages8To13Tests : System.IDisposable
+public class Stages8To13Tests : StageTest, System.IDisposable
 {
-    StageScene s;
-    SerifText text, common;
-
-    void Load<T>(int n, System.Action<StageScene> own) where T : GameManager
-    {
-        s = SceneBuilder.Load<T>(n, own);
-        text = s.Serif.p_gameData.p_serifData.p_stageSerif[n - 1];
-        common = s.Serif.p_gameData.p_serifData.p_commomSerif;
-        Engine.Run(2f);
-    }
     // nothing the game did on the way logged an error or threw
-    public void Dispose() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error") || l.StartsWith("Exception")); }
-    string St(int k) { return text.p_shortTextData[k].p_shortSerif; }
-    string Com(int k) { return common.p_shortTextData[k].p_shortSerif; }
-    string Conv(int c, int l) { return text.p_conversation[c].p_longSerif[l]; }
-    string Said { get { return s.Serif.wordsText.text; } }
-    // a tap on the object's centre and the frames after it; true when PlayerAction's hit test reached that object
-    bool Hit(string name, float t)
-    {
-        int n = Engine.Log.Count;
-        Assert.True(Engine.Tap(s.Find(name)), name);
-        Engine.Run(t);
-        return Engine.Log.Skip(n).Any(l => l.Contains("Hit Name =======" + name + " ("));
-    }
-    void Tap(string name, float t = 0.5f) { Assert.True(Hit(name, t), name + " not hit"); }
-    void Miss(string name) { Assert.False(Hit(name, 0.5f), name + " hit"); }
-    void Taps(params string[] names) { foreach (string n in names) Tap(n); }
-    bool Open(string view) { return s.Find(view).transform.position.y == 480; }
-    bool On(string name) { return s.Find(name).activeSelf; }
-    string Sprite(string name) { return s.Find(name).GetComponent<tk2dSprite>().GetCurrentSpriteDef().name; }
-    float Alpha(string name) { return s.Find(name).GetComponent<tk2dSprite>().color.a; }
-    string Held(int k)
-    {
-        var u = s.Find("UseItem" + k);
-        return u.GetComponent<Renderer>().enabled ? u.GetComponent<tk2dSprite>().GetCurrentSpriteDef().name : "-";
-    }
-    bool Cleared(int n) { return PlayerPrefs.GetString("ClearStage" + n) == "Clear"; }
-
-    // the start conversation: stepped (pattern A) shows conversation 0 line by line through WordsAdbance, else only line 0;
-    // UpRing opens with the last line shown; WordsClose (A) or BtnClose (B) closes it
-    void Opening(bool stepped)
-    {
-        string[] lines = text.p_conversation[0].p_longSerif;
-        Assert.Equal(lines[0], Said);
-        for (int i = 1; stepped && i < lines.Length; i++)
-        {
-            Assert.False(Open("UpRing"));
-            Tap("WordsAdbance");
-            Assert.Equal(lines[i], Said);
-        }
-        Assert.True(Open("UpRing"));
-        Assert.Equal(stepped, On("WordsClose"));
-        Tap(stepped ? "WordsClose" : "BtnClose");
-        Assert.False(Open("UpRing"));
-    }
+    public void Dispose() { NoErrors(); }
 
     // tilt left and right in turn, one frame each, then let the effects end
     void Tilt(float x, int times)
@@ -69,10 +16,6 @@ public class Stages8To13Tests : System.IDisposable
         Engine.Run(1f);
     }
 
-    static void F(StageScene sc, params object[] fv)
-    {
-        for (int i = 0; i < fv.Length; i += 2) SceneBuilder.Set(sc.Game, (string)fv[i], fv[i + 1]);
-    }
     static tk2dSprite NoHit(tk2dSprite t) { t.GetComponent<Collider>().enabled = false; return t; }
     static tk2dSprite Clear(tk2dSprite t) { t.color = new Color(1, 1, 1, 0); return t; }
     static tk2dSprite[] Shine(StageScene sc)
@@ -115,7 +58,7 @@ public class Stages8To13Tests : System.IDisposable
         Opening(true);
         Tap("BtnReturn");
         Tap("Gimmic_UpVaseStore");
-        Assert.Equal(Com(7), Said);
+        Assert.Equal(Common(7), Said);
         float[] x = Enumerable.Range(0, 4).Select(i => s.Find("StoreVase" + i).transform.localPosition.x).ToArray();
 
         // a swap that leaves the order wrong: StoreVase0 only lifts and drops back, the gold vase stays shut
@@ -132,7 +75,7 @@ public class Stages8To13Tests : System.IDisposable
         Assert.True(Open("UpGoldVase"));
         Assert.Equal(St(0), Said);
         Tap("ZoomKey");
-        Assert.Equal(Com(26), Said);
+        Assert.Equal(Common(26), Said);
         Tap("ItemKey");
         Assert.Equal("up_st_5_key", Held(1));
         Taps("BtnClose", "BtnClose", "BtnRight");
@@ -140,10 +83,10 @@ public class Stages8To13Tests : System.IDisposable
 
         // the door opens only to the selected key
         Tap("DoorKey0");
-        Assert.False(Cleared(8));
+        Assert.False(Cleared);
         Taps("UseItem1", "DoorKey0");
-        Assert.True(Cleared(8));
-        Assert.False(On("DoorKey0"));
+        Assert.True(Cleared);
+        Assert.False(Active("DoorKey0"));
         Assert.Equal("-", Held(1));
     }
 
@@ -168,20 +111,20 @@ public class Stages8To13Tests : System.IDisposable
         Load<Stage9>(9, Own9);
         Assert.Equal(3, s.Btn.p_stageState);
         Opening(true);
-        Assert.True(On("BtnReturn") && On("BtnLeft"));
+        Assert.True(Active("BtnReturn") && Active("BtnLeft"));
         Tap("Gimmic_UpLeftBox");
-        Assert.Equal(Com(11), Said);
+        Assert.Equal(Common(11), Said);
 
         // a wrong order is refused and reset; the cover stays shut
         foreach (char b in "01234") Tap("LeftBoxBtn" + b);
-        Assert.Equal(Com(24), Said);
+        Assert.Equal(Common(24), Said);
         Engine.Run(0.5f);
-        Assert.Equal(Com(11), Said);
+        Assert.Equal(Common(11), Said);
         Miss("LeftBoxCover");
-        Assert.False(s.Find("ZoomStick").GetComponent<Renderer>().enabled);
+        Assert.False(Shown("ZoomStick"));
 
         foreach (char b in "30412") Tap("LeftBoxBtn" + b);
-        Assert.Equal(Com(23), Said);
+        Assert.Equal(Common(23), Said);
         Tap("LeftBoxCover");
         Assert.Equal("bg_5_box_02", Sprite("Gimmic_UpLeftBox"));
         Tap("ZoomStick");
@@ -195,9 +138,9 @@ public class Stages8To13Tests : System.IDisposable
         Assert.True(Open("UpMouth"));
         Assert.Equal(St(0), Said);
         Tap("MouthRock");
-        Assert.False(Cleared(9));
+        Assert.False(Cleared);
         Taps("UseItem1", "MouthRock");
-        Assert.True(Cleared(9));
+        Assert.True(Cleared);
         Assert.Equal("-", Held(1));
     }
 
@@ -229,12 +172,12 @@ public class Stages8To13Tests : System.IDisposable
         // each button counts 0..4; the cover stays shut while the code is wrong
         Taps("BoxTenkeyBtn0", "BoxTenkeyBtn0", "BoxTenkeyBtn2", "BoxTenkeyBtn2", "BoxTenkeyBtn2");
         Miss("TenkeyBoxCover");
-        Assert.True(On("TenkeyBoxCover"));
+        Assert.True(Active("TenkeyBoxCover"));
         Assert.Equal("st_8_btn_03", Sprite("BoxTenkeyPicture0"));
         Tap("BoxTenkeyBtn2");
-        Assert.Equal(Com(23), Said);
+        Assert.Equal(Common(23), Said);
         Tap("TenkeyBoxCover");
-        Assert.False(On("TenkeyBoxCover") || On("BgTenkeyCover") || On("MiniTenkeyCover"));
+        Assert.False(Active("TenkeyBoxCover") || Active("BgTenkeyCover") || Active("MiniTenkeyCover"));
         Tap("ZoomPrincessRing");
         Assert.Equal(St(3), Said);
         Tap("ItemPrincessRing");
@@ -243,14 +186,14 @@ public class Stages8To13Tests : System.IDisposable
 
         // Jasmine without the ring selected: her refusal; with it: the last conversation, and WordsClose clears
         Tap("Character_Jasmine");
-        Assert.Equal(Conv(2, 0), Said);
+        Assert.Equal(Conv(2)[0], Said);
         Tap("WordsClose");
-        Assert.False(Cleared(10));
+        Assert.False(Cleared);
         Taps("UseItem1", "Character_Jasmine");
-        Assert.Equal(Conv(1, 0), Said);
+        Assert.Equal(Conv(1)[0], Said);
         Assert.Equal("-", Held(1));
         Tap("WordsClose");
-        Assert.True(Cleared(10));
+        Assert.True(Cleared);
     }
 
     static void Own11(StageScene sc)
@@ -282,40 +225,40 @@ public class Stages8To13Tests : System.IDisposable
         Load<Stage11>(11, Own11);
         Opening(true);
         Tap("Gimmic_UpLeftCandle");
-        Assert.Equal(Com(12), Said);
+        Assert.Equal(Common(12), Said);
 
         // a weak tilt leaves the flame; five strong tilts in turn put it out, the second candle brings the floor hint
         Tilt(0.5f, 12);
         Assert.Equal("up_5_candle_01", Sprite("LeftCandle"));
         Tilt(1f, 12);
         Assert.Equal("up_5_candle_vanish", Sprite("LeftCandle"));
-        Assert.False(s.Find("FloorHint").GetComponent<Renderer>().enabled);
+        Assert.False(Shown("FloorHint"));
         Taps("BtnClose", "Gimmic_UpRightCandle");
         Tilt(1f, 12);
         Assert.Equal("up_5_candle_vanish", Sprite("RightCandle"));
-        Assert.True(s.Find("FloorHint").GetComponent<Renderer>().enabled);
+        Assert.True(Shown("FloorHint"));
         Taps("BtnClose", "BtnRight");
         Assert.Equal(4, s.Btn.p_stageState);
 
         // the shelf stays shut until the tenkey code is in
         Tap("Gimmic_UpShelf");
-        Assert.Equal(Com(17), Said);
+        Assert.Equal(Common(17), Said);
         Miss("OpenShelf0");
-        Assert.True(On("OpenShelf0"));
+        Assert.True(Active("OpenShelf0"));
         Taps("BtnClose", "Gimmic_UpTenkey");
-        Assert.Equal(Com(27), Said);
+        Assert.Equal(Common(27), Said);
         Taps("TenkeyBtnUp0", "TenkeyBtnUp0", "TenkeyBtnUp0", "TenkeyBtnUp1", "TenkeyBtnUp2", "TenkeyBtnUp2", "TenkeyBtnUp2", "TenkeyBtnUp2");
-        Assert.NotEqual(Com(23), Said);
+        Assert.NotEqual(Common(23), Said);
         Tap("TenkeyBtnDown3");
         Assert.Equal("menu_number_9", Sprite("TenkeyNumber3"));
-        Assert.Equal(Com(23), Said);
+        Assert.Equal(Common(23), Said);
         Taps("BtnClose", "Gimmic_UpShelf", "OpenShelf0");
-        Assert.True(On("ShelfBox0"));
+        Assert.True(Active("ShelfBox0"));
         Tap("ZoomKeyItem");
         Assert.Equal(St(0), Said);
         Tap("ItemKeyItem");
         Assert.Equal("up_clue_01", Held(1));
-        Assert.True(Cleared(11));
+        Assert.True(Cleared);
     }
 
     static void Own12(StageScene sc)
@@ -351,32 +294,32 @@ public class Stages8To13Tests : System.IDisposable
         Assert.Equal(St(1), Said);
         Tap("ItemNeklace");
         Assert.Equal("up_st_11_items_01", Held(1));
-        Assert.False(On("BgNeklace"));
+        Assert.False(Active("BgNeklace"));
 
         // the box stays shut while a wrong panel is lit
         Tap("Gimmic_UpMarketBox");
-        Assert.Equal(Com(9), Said);
+        Assert.Equal(Common(9), Said);
         Miss("OpenMarketBox");
-        Assert.True(On("OpenMarketBox"));
+        Assert.True(Active("OpenMarketBox"));
         Taps("BtnClose", "Gimmic_UpPanelTenkey");
-        Assert.Equal(Com(27), Said);
+        Assert.Equal(Common(27), Said);
         foreach (int i in new[] { 0, 2, 4, 6, 1, 8 }) Tap("PanelBtn" + i);
         Assert.Equal("up_st_11_trout", Sprite("BgPanelBtn1"));
-        Assert.NotEqual(Com(23), Said);
+        Assert.NotEqual(Common(23), Said);
         Tap("PanelBtn1");
         Assert.Equal("up_st_3_trout_1", Sprite("PanelBtn1"));
-        Assert.Equal(Com(23), Said);
-        Assert.False(s.Find("Gimmic_UpPanelTenkey").GetComponent<Collider>().enabled);
+        Assert.Equal(Common(23), Said);
+        Assert.False(On("Gimmic_UpPanelTenkey"));
 
         Taps("BtnClose", "Gimmic_UpMarketBox");
-        Assert.Equal(Com(23), Said);
+        Assert.Equal(Common(23), Said);
         Tap("OpenMarketBox");
         Assert.Equal("bg_7_box_02", Sprite("Gimmic_UpMarketBox"));
         Tap("ZoomKeyItem");
         Assert.Equal(St(0), Said);
         Tap("ItemKeyItem");
         Assert.Equal(new[] { "up_st_11_items_01", "up_clue_02" }, new[] { Held(1), Held(2) });
-        Assert.True(Cleared(12));
+        Assert.True(Cleared);
     }
 
     static void Own13(StageScene sc)
@@ -441,10 +384,10 @@ public class Stages8To13Tests : System.IDisposable
 
         // the candle, lit on the table only when selected
         Tap("Gimmic_UpLeftCandle");
-        Assert.Equal(Com(12), Said);
+        Assert.Equal(Common(12), Said);
         Tap("LeftCandle0");
         Assert.Equal("up_5_candle", Held(1));
-        Assert.False(On("BgCaveCandle0") || Open("UpLeftCandle"));
+        Assert.False(Active("BgCaveCandle0") || Open("UpLeftCandle"));
         Taps("BtnRight", "Gimmic_UpTabel", "SetCandlle");
         Assert.Equal(St(4), Said);
         Taps("UseItem1", "SetCandlle");
@@ -453,13 +396,13 @@ public class Stages8To13Tests : System.IDisposable
         Assert.Equal(1f, Alpha("LightOnCandle"));
         Assert.Equal("-", Held(1));
         Taps("BtnClose", "BtnLeft", "Gimmic_UpLeftBox");
-        Assert.Equal(Com(11), Said);
+        Assert.Equal(Common(11), Said);
 
         // the box cover stays shut until the code, then the key item is shown and BtnClose leads out
         Miss("LeftBoxCover");
-        Assert.False(s.Find("ZoomKeyItem").GetComponent<Renderer>().enabled);
+        Assert.False(Shown("ZoomKeyItem"));
         Taps("TenkeyBtnDown0", "TenkeyBtnDown0", "TenkeyBtnDown0", "TenkeyBtnUp1", "TenkeyBtnUp1", "TenkeyBtnUp2");
-        Assert.Equal(Com(23), Said);
+        Assert.Equal(Common(23), Said);
         Tap("LeftBoxCover");
         Assert.Equal("bg_5_box_02", Sprite("Gimmic_UpLeftBox"));
         Tap("ZoomKeyItem");
@@ -467,9 +410,9 @@ public class Stages8To13Tests : System.IDisposable
         Tap("ItemKeyItem");
         Assert.True(Open("UpKeyItem"));
         Assert.Equal(St(3), Said);
-        Assert.False(Cleared(13));
+        Assert.False(Cleared);
         Tap("BtnClose", 4f);
-        Assert.True(Cleared(13));
+        Assert.True(Cleared);
         Assert.Equal(1, s.Btn.p_stageState);
         Assert.Equal(1f, Alpha("AjitStep0"));
     }
