@@ -37,8 +37,20 @@ public class CoreTests
     public void SmallHelpersGiveTheirResults()
     {
         new GameObject("method").AddComponent<EscapeGameMethod>().answer = new object[] { 1, "a" };
-        Assert.True(EscapeGameMethod.AnswerChecker(null, 1, "a"));
-        Assert.False(EscapeGameMethod.AnswerChecker(null, "a", 1));
+        // the answer passed is the one checked, not the one stored
+        Assert.True(EscapeGameMethod.AnswerChecker(new object[] { 2 }, 2));
+        Assert.False(EscapeGameMethod.AnswerChecker(new object[] { 1, "a" }, "a", 1));
+
+        // a vector or colour variable is set in place
+        var v = new Vector3(1, 2, 3);
+        v.SetX(5);
+        v.SetY(6);
+        Assert.Equal(new Vector3(5, 6, 3), v);
+        var c = Color.white;
+        c.SetColor(0.5f);
+        Assert.Equal(0.5f, c.a);
+        c.SetColor(Color.gray);
+        Assert.Equal(Color.gray, c);
 
         Assert.Equal("st12True", MyStringBuild.StringBuild("st", 1, 2, true));
         Assert.Equal("01:01:05", 3665m.CountToTime());
@@ -64,6 +76,12 @@ public class CoreTests
         Engine.Run(0.5f);
         Assert.Equal(0f, sprite.color.a);
         Assert.Equal(1, calls);
+
+        // a fade back up to alpha 255 ends at full alpha
+        host.StartCoroutine(MyEffect.ReGoAlpha255(sprite, 1f, 0f, 255f, () => calls++));
+        Engine.Run(2.5f);
+        Assert.InRange(sprite.color.a, 0.99f, 1.05f);
+        Assert.Equal(2, calls);
     }
 
     [Fact]

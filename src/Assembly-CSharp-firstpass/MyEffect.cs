@@ -230,7 +230,7 @@ public static class MyEffect {
 		float aTime = 0;
 		while(aTime < sec){
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (sec - aTime));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (sec - aTime) / sec);
 			yield return 0;
 		}
 		if(cb != null){
@@ -257,7 +257,7 @@ public static class MyEffect {
 		float aTime = 0;
 		while(aTime < sec){
 			aTime += Time.deltaTime / 2;
-			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (sec - aTime));
+			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, (sec - aTime) / sec);
 			yield return 0;
 		}
 		if(cb != null){
@@ -272,7 +272,7 @@ public static class MyEffect {
 		float alphaNumber =0;
 		while(aTime < sec){
 			aTime += Time.deltaTime / 2;
-			alphaNumber = sec - aTime + TargetAlpha / 255;
+			alphaNumber = (sec - aTime) / sec + TargetAlpha / 255;
 			sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, alphaNumber);
 			yield return 0;
 		}
@@ -286,7 +286,7 @@ public static class MyEffect {
 		float aTime = 0;
 		
 		float ConvertStartAlphaToTime = StartAlpha / 255;
-		float ConvertTargetAlphaToTime = (1 - TargetAlpha / 345) * sec;
+		float ConvertTargetAlphaToTime = (1 - TargetAlpha / 255) * sec;
 		
 		while(aTime + ConvertTargetAlphaToTime < sec ){
 			aTime += Time.deltaTime / 2;

@@ -17,7 +17,7 @@ public class EscapeGameMethod : Singleton<EscapeGameMethod>
 
     public static bool AnswerChecker(object[] answer, params object[] playerAnswer)
     {
-        if (playerAnswer.SequenceEqual(_answer))
+        if (playerAnswer.SequenceEqual(answer))
         {
             return true;
         }

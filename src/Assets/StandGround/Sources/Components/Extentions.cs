@@ -19,12 +19,12 @@ public static class MyExtention
     }
 
     //z軸以外の好みの値にセットする
-    public static void SetX(this Vector3 _this, float x)
+    public static void SetX(ref this Vector3 _this, float x)
     {
         _this = new Vector3(x, _this.y, _this.z);
     }
 
-    public static void SetY(this Vector3 _this, float y)
+    public static void SetY(ref this Vector3 _this, float y)
     {
         _this = new Vector3(_this.x, y, _this.z);
     }
@@ -180,12 +180,12 @@ public static class MyExtention
         _this.color = new Color(_this.color.r, _this.color.g, _this.color.b, arg_alpha);
     }
     //指定した値でColor色指定
-    public static void SetColor(this Color _this, Color arg_color)
+    public static void SetColor(ref this Color _this, Color arg_color)
     {
         _this = arg_color;
     }
     //指定した値でColor色指定
-    public static void SetColor(this Color _this, float arg_alpha)
+    public static void SetColor(ref this Color _this, float arg_alpha)
     {
         _this = new Color(_this.r, _this.g, _this.b, arg_alpha);
     }
@@ -660,7 +660,7 @@ public static class MyExtention
     {
         var t1 = decimal.Floor((_this / 3600));
         var t2 = decimal.Floor((_this - (t1 * 3600)) / 60);
-        var t3 = (_this % 60);
+        var t3 = decimal.Floor(_this % 60);
 
         var str = string.Format("{0:00}:{1:00}:{2:00}", t1, t2, t3);
         return str;
@@ -672,7 +672,7 @@ public static class MyExtention
 
         var t1 = System.Math.Floor((_this / 3600));
         var t2 = System.Math.Floor((_this - (t1 * 3600)) / 60);
-        var t3 = (_this % 60);
+        var t3 = System.Math.Floor(_this % 60);
 
         var str = string.Format("{0:00}:{1:00}:{2:00}", t1, t2, t3);
         return str;
