@@ -119,7 +119,8 @@ public class ServicesTests
         top.BannerInit(cam, new AdSetting.WebView.BannerList { gravity = Gravity.TOP, automaticDisplay = true, type = "h" }, 1f);
         var w = top.GetComponent<WebViewObject>();
         Assert.Equal("http://ads.example/adapi/header.php?aid=YOUR_AD_ID&type=h", w.Url);
-        Margins(w, 320, 0, 320, 910);
+        // a 320 x 50 banner (ratio 1) centred on the 640 screen
+        Margins(w, 160, 0, 160, 910);
         Assert.True(w.Visible);
         var bottom = Add<AdWebViewBanner>("Bottom");
         bottom.BannerInit(cam, new AdSetting.WebView.BannerList { gravity = Gravity.BOTTOM, type = "f" }, 2f);
@@ -155,6 +156,11 @@ public class ServicesTests
         icon.iconDestory();
         Engine.Step();
         Assert.Null(GameObject.Find("webViewObjectIcon"));
+        // shown again after its destroy: the same address, one query string
+        icon.WebIconDisp("IconBase");
+        Assert.Equal("http://ads.example/icon?bkcolor=000000&os=1&aid=7&device=SO01&iconsize=150", Web("webViewObjectIcon").Url);
+        icon.iconDestory();
+        Engine.Step();
 
         Box("ActiconBase", 100, 100, 60, 60);
         Box("ActbanaBase", 320, 100, 400, 80);
@@ -171,6 +177,13 @@ public class ServicesTests
         Margins(w, 120, 820, 120, 60);
         bana.VisibilityOn();
         Assert.True(w.Visible && !Web("webViewObjectIcon").Visible);
+        act.iconDestory();
+        bana.iconDestory();
+        Engine.Step();
+        act.WebIconDisp();
+        bana.WebIconDisp();
+        Assert.Equal("i?bkcolor=000000&os=0&aid=8&device=SO01&iconsize=90", Web("webViewObjectIcon").Url);
+        Assert.Equal("b?bkcolor=000000&os=2&aid=0&device=SO01&iconsize=600", Web("webViewObjectbana").Url);
     }
 
     [Fact]

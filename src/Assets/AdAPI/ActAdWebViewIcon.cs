@@ -40,9 +40,9 @@ public class ActAdWebViewIcon : MonoBehaviour
         {
             Debug.Log("AdWebViewIcon==DispStart");
 
-            UrlAdWebViewIcon = UrlAdWebViewIcon + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
+            string url = UrlAdWebViewIcon + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
 
-            Debug.Log("UrlAdWebViewIcon==" + UrlAdWebViewIcon);
+            Debug.Log("UrlAdWebViewIcon==" + url);
 
 
             webViewObjectIcon = (new GameObject("webViewObjectIcon")).AddComponent<WebViewObject>();
@@ -52,7 +52,7 @@ public class ActAdWebViewIcon : MonoBehaviour
                 Debug.Log(string.Format("CallFromJS[{0}]", msg));
             });
 
-            webViewObjectIcon.LoadURLWithData(UrlAdWebViewIcon);
+            webViewObjectIcon.LoadURLWithData(url);
 
             webViewObjectIcon.SetMargins((int)((Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.min.x,0, 0)).x)), Screen.height - (int)(Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.max.y, 0)).y), Screen.width - (int)(Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.max.x,0, 0)).x), (int)((Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.min.y, 0)).y)));
 

@@ -40,9 +40,9 @@ public class ActAdWebViewbana : MonoBehaviour
         {
             Debug.Log("AdWebViewbana==DispStart");
 
-            UrlAdWebViewbana = UrlAdWebViewbana + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
+            string url = UrlAdWebViewbana + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
 
-            Debug.Log("UrlAdWebViewbana==" + UrlAdWebViewbana);
+            Debug.Log("UrlAdWebViewbana==" + url);
 
 
             webViewObjectbana = (new GameObject("webViewObjectbana")).AddComponent<WebViewObject>();
@@ -52,7 +52,7 @@ public class ActAdWebViewbana : MonoBehaviour
                 Debug.Log(string.Format("CallFromJS[{0}]", msg));
             });
 
-            webViewObjectbana.LoadURLWithData(UrlAdWebViewbana);
+            webViewObjectbana.LoadURLWithData(url);
 
             webViewObjectbana.SetMargins((int)((Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.min.x,0, 0)).x)), Screen.height - (int)(Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.max.y, 0)).y), Screen.width - (int)(Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.max.x,0, 0)).x), (int)((Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.min.y, 0)).y)));
 

@@ -40,7 +40,7 @@ public class AdWebViewBanner : MonoBehaviour
         webdpiratio = _webdpiratio;
 
         top = Screen.height - (int)(100 * webdpiratio * 0.5);
-        left = Screen.width - (int)(640 * webdpiratio * 0.5);
+        left = (Screen.width - (int)(640 * webdpiratio * 0.5)) / 2;
 
         string location = string.Empty;
 

@@ -39,9 +39,9 @@ public class AdWebViewIcon : MonoBehaviour
         {
             Debug.Log("AdWebViewIcon==DispStart");
 
-            UrlAdWebViewIcon = UrlAdWebViewIcon + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
+            string url = UrlAdWebViewIcon + "?bkcolor=000000&os=" + (int)os + "&aid=" + AID + "&device=" + PlayerPrefs.GetString("Device") + "&iconsize=" + iconsize;
 
-            Debug.Log("UrlAdWebViewIcon==" + UrlAdWebViewIcon);
+            Debug.Log("UrlAdWebViewIcon==" + url);
 
             webViewObjectIcon = (new GameObject("webViewObjectIcon")).AddComponent<WebViewObject>();
 
@@ -51,7 +51,7 @@ public class AdWebViewIcon : MonoBehaviour
 
             });
 
-            webViewObjectIcon.LoadURL(UrlAdWebViewIcon);
+            webViewObjectIcon.LoadURL(url);
      
             webViewObjectIcon.SetMargins((int)((Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.min.x,0, 0)).x)), Screen.height - (int)(Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.max.y, 0)).y), Screen.width - (int)(Camera.main.WorldToScreenPoint(new Vector3(Adobject.GetComponent<Renderer>().bounds.max.x,0, 0)).x), (int)((Camera.main.WorldToScreenPoint(new Vector3(0,Adobject.GetComponent<Renderer>().bounds.min.y, 0)).y)));
 

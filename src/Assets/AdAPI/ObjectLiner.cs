@@ -73,6 +73,7 @@ public class ObjectLiner : MonoBehaviour
                 completed_event.StartEvent();
             }
             enabled = false;
+            return;
         }
 
         if (type == AnimationTyoe.Constant)

@@ -25,7 +25,11 @@ public class GPush : MonoBehaviour {
 
 	void Awake(){
 		
+#if UNITY_IOS
+		GPush.Param param = account.ios;
+#else
 		GPush.Param param = account.android;
+#endif
 		int.TryParse(param.applicationId, out applicationId);
 		secret = param.secret;
 		senderId = param.senderId;

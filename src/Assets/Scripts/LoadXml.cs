@@ -108,7 +108,7 @@ public class LoadXml : MonoBehaviour
 			nodeListtext = doc.SelectNodes("settings/bannermode");
 			Debug.Log("bannermode=" + nodeListtext[0].InnerText);
 			if(nodeListtext[0].InnerText != null){
-				PlayerPrefs.SetString("bannermode", nodeListtext[0].InnerText);
+				PlayerPrefs.SetString("BannerMode", nodeListtext[0].InnerText);
 			}
 			
 			nodeListtext = doc.SelectNodes("settings/iconadmode");
