@@ -63,7 +63,7 @@ public class ItemManager : Singleton<ItemManager>
     public void BtnClose2Push(string _itemUpName)
     {
         //未使用なアイテムの▲ボタンに対して処理しない
-        int _no = 0;
+        int _no = -1;
         for (int i = 0; i < spriteName.Length; i++)
         {
             if (spriteName[i] == _itemUpName)
@@ -72,6 +72,7 @@ public class ItemManager : Singleton<ItemManager>
                 break;
             }
         }
+        if (_no < 0) { return; }
 
         //アイテム表示ボタンの画像差し替え
         useItemBoxSprite[_no].SetSprite("item_box_off");
@@ -129,6 +130,7 @@ public class ItemManager : Singleton<ItemManager>
         for (int i = 0; i < itemPush.Length; i++)
         {
             itemPush[i] = false;
+            itemUpPush[i] = false;
             useItemBoxSprite[i].SetSprite("item_box_off");
         }
     }

@@ -21,8 +21,6 @@ public class SeceneChange : MonoBehaviour {
 		
 		Debug.Log("お前のクリアしたステージ数は" + ClearStage);
 		
-		ClearStage = 2;
-		
 		Debug.Log("お前のクリアしたステージ数は" + ClearStage);
 	
 
@@ -134,7 +132,7 @@ public class SeceneChange : MonoBehaviour {
 		//フェードアウトコード
 		StartCoroutine(GoAlpha255(FadeAnime, 1.5f, () =>
 		{
-			if (ClearStage != 10)
+			if (int.Parse(Application.loadedLevelName.Substring(2)) != 10)
 			{				
 				Application.LoadLevel(Application.loadedLevel + 1);
 			}

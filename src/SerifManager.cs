@@ -137,12 +137,14 @@ public class SerifManager : Singleton<SerifManager>
     public IEnumerator ItemMaxSerif()
     {
         string preText = wordsText.text;
+        GameTextData.CharaName preChara = nowChara;
 
         btnManager.EnableDefence();
         SetText("これ以上は持てないわ");
         SetCharacter(GameTextData.CharaName.Aladdin);
         yield return new WaitForSeconds(0.8f);
         SetText(preText);
+        SetCharacter(preChara);
         btnManager.DisableDefece();
     }
 

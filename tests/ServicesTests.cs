@@ -407,14 +407,15 @@ public class ServicesTests
     public void SeceneChangeSavesSelectsRetriesAndGoesOnAfterItsFade()
     {
         SeceneChange sc = null;
-        foreach (string n in new[] { "st1", "st2", "st3" })
+        foreach (string n in new[] { "st1", "st2", "st3", "st4" })
             Engine.AddScene(n, () => { Sound(); Add<tk2dSprite>("FadeAnime"); sc = Add<SeceneChange>("SeceneChange"); });
         void Select(string st) { sc.StartCoroutine((IEnumerator)typeof(SeceneChange).GetMethod("Select_Secene", BF).Invoke(sc, new object[] { st })); }
         void Save() { typeof(SeceneChange).GetMethod("Save", BF).Invoke(sc, null); }
         PlayerPrefs.SetInt("ClearStage", 1);
         Application.LoadLevel("st1");
         Engine.Step();
-        Assert.Equal(new[] { "Log: お前のクリアしたステージ数は1", "Log: お前のクリアしたステージ数は2" }, Engine.Log.FindAll(l => l.Contains("クリアしたステージ数")));
+        // the saved count is the one used
+        Assert.Equal(new[] { "Log: お前のクリアしたステージ数は1", "Log: お前のクリアしたステージ数は1" }, Engine.Log.FindAll(l => l.Contains("クリアしたステージ数")));
         Save();
         Assert.Equal(1, PlayerPrefs.GetInt("ClearStage"));
 
@@ -428,6 +429,8 @@ public class ServicesTests
 
         var before = sc;
         Engine.Step();
+        Save();
+        Assert.Equal(2, PlayerPrefs.GetInt("ClearStage"));
         sc.StartCoroutine("Retry_Secene");
         Engine.Run(3.1f);
         Assert.Equal("st2", Application.loadedLevelName);
@@ -444,6 +447,12 @@ public class ServicesTests
         Engine.Step();
         Save();
         Assert.Equal(3, PlayerPrefs.GetInt("ClearStage"));
+
+        // with all ten cleared, Next from an early stage still goes on
+        PlayerPrefs.SetInt("ClearStage", 10);
+        sc.StartCoroutine("Next_Secene");
+        Engine.Run(3.1f);
+        Assert.Equal("st4", Application.loadedLevelName);
     }
 
     [Fact]

@@ -39,4 +39,55 @@ public class Stage1Tests : StageTest
         Assert.False(s.Menu.activeSelf);
         Assert.True(s.UI.p_inActivs[1].activeSelf);
     }
+
+    [Fact]
+    public void ChainedZoomsAndItemBoxesOpenAndCloseInTurn()
+    {
+        Load<Stage1>(1, sc =>
+        {
+            SceneBuilder.Stage1Objects(sc);
+            sc.Item(5, "up_bar", sc.Rooms[0], 150, 400, 100);
+            sc.Add(sc.Rooms[0], "Gimmic_UpA", 300, 400);
+            foreach (string z in new[] { "A", "B", "C", "D", "E" })
+                if (z != "E") sc.Add(sc.Zoom("Up" + z), "Gimmic_Up" + (char)(z[0] + 1), 0, 0);
+                else sc.Zoom("UpE");
+        });
+        Opening(true);
+        Taps("ZoomPickel", "ItemPickel", "Item5");
+
+        // a box used, another chosen, then the first used again: its item zoom opens
+        Taps("UseItem1", "UseItem1", "UseItem2", "UseItem1", "UseItem1");
+        Assert.True(Open("Item_up_ice_ax"));
+        Tap("BtnClose2");
+        Assert.False(Open("Item_up_ice_ax"));
+
+        // four zooms deep, an item zoom opened and closed shows the fourth again
+        Taps("Gimmic_UpA", "Gimmic_UpB", "Gimmic_UpC", "Gimmic_UpD", "UseItem1", "UseItem1", "BtnClose2");
+        Assert.True(Open("UpD"));
+        // a fifth takes the fourth's place; each close goes back one zoom
+        Taps("Gimmic_UpE", "BtnClose");
+        Assert.True(Open("UpC"));
+        Taps("BtnClose", "BtnClose", "BtnClose");
+        Assert.False(s.Btn.gimmicUpFlg || Open("UpA"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void AGameManagerOutsideTheStagesStartsWithoutAStageText()
+    {
+        Engine.Reset();
+        Engine.AddScene("debug", () =>
+        {
+            var serif = new GameObject("SerifManager").AddComponent<SerifManager>();
+            serif.words = new GameObject("Words");
+            var gd = ScriptableObject.CreateInstance<GameData>();
+            JsonUtility.FromJsonOverwrite(Resources.Load<TextAsset>("GameData").text, gd);
+            SceneBuilder.Set(serif, "gameData", gd);
+            new GameObject("GameManager").AddComponent<GameManager>();
+        });
+        Application.LoadLevel("debug");
+        Engine.Run(0.2f);
+        Assert.Contains("Log: ステージ数を取得できなかったよ。通常のステージ外？", Engine.Log);
+        NoErrors();
+    }
 }

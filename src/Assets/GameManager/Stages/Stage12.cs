@@ -178,6 +178,7 @@ public class Stage12 : GameManager
 	protected override void TouchAction2D (Transform _hit){
 		if(_hit.name == "BtnLeft" || _hit.name == "BtnRight"){
 			PlayLeftBoxShine();
+			PlayMirrorShine();
 		}
 	}
 	

@@ -126,7 +126,7 @@ public class GameManager : Singleton<GameManager>
     {
         gameData = serifManager.p_gameData;
         commonSerif = gameData.p_serifData.p_commomSerif;
-        stageSerif = gameData.p_serifData.p_stageSerif[nowStage - 1];
+        if (nowStage > 0) { stageSerif = gameData.p_serifData.p_stageSerif[nowStage - 1]; }
         StartPerStage();
         Invoke("SetStartRoom", 0.1f);
     }

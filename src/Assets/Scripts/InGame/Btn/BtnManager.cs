@@ -53,7 +53,7 @@ public class BtnManager : Singleton<BtnManager>
     private UISprite wordsCharaRight;   //台詞立ち絵右
     private UISprite btnLeft;         //移動ボタン左
 
-    private string[] registerGimmicUpName = new string[4];
+    private string[] registerGimmicUpName = new string[5];
 
     private string beforeScene;     //前のシーン保存用
 
@@ -640,7 +640,7 @@ public class BtnManager : Singleton<BtnManager>
     private void RegisterGimmicUp(string _name)
     {
         gimmicUpCount++;
-        if (gimmicUpCount >= 4) { return; }
+        if (gimmicUpCount >= 5) { gimmicUpCount = 4; }
         registerGimmicUpName[gimmicUpCount] = _name;
     }
 
