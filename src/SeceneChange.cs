@@ -76,7 +76,7 @@ public class SeceneChange : MonoBehaviour {
 		
 		yield return new WaitForSeconds(0.3f);
 		
-		Application.LoadLevel("stselect");
+		Application.LoadLevel("StageSelect");
 	}
 
 	//次のシーン

@@ -453,6 +453,13 @@ public class ServicesTests
         sc.StartCoroutine("Next_Secene");
         Engine.Run(3.1f);
         Assert.Equal("st4", Application.loadedLevelName);
+
+        // its select button goes to the stage select
+        Engine.AddScene("StageSelect", () => Sound());
+        Engine.Step();
+        sc.StartCoroutine("Select");
+        Engine.Run(0.5f);
+        Assert.Equal("StageSelect", Application.loadedLevelName);
     }
 
     [Fact]
