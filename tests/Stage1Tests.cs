@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Stage 1 played from its scene's start through PlayerAction taps (issue 3).
+// Stage 1 played from its scene's start through PlayerAction taps (issue 3); on its scene, the zoom chain and item boxes the stages rest on, and a GameManager outside a stage.
 public class Stage1Tests : StageTest
 {
     [Fact]
@@ -48,9 +48,10 @@ public class Stage1Tests : StageTest
             SceneBuilder.Stage1Objects(sc);
             sc.Item(5, "up_bar", sc.Rooms[0], 150, 400, 100);
             sc.Add(sc.Rooms[0], "Gimmic_UpA", 300, 400);
-            foreach (string z in new[] { "A", "B", "C", "D", "E" })
-                if (z != "E") sc.Add(sc.Zoom("Up" + z), "Gimmic_Up" + (char)(z[0] + 1), 0, 0);
-                else sc.Zoom("UpE");
+            // zooms UpA..UpE, each but the last holding the way into the next
+            string[] z = { "A", "B", "C", "D", "E" };
+            for (int i = 0; i < 4; i++) sc.Add(sc.Zoom("Up" + z[i]), "Gimmic_Up" + z[i + 1], 0, 0);
+            sc.Zoom("UpE");
         });
         Opening(true);
         Taps("ZoomPickel", "ItemPickel", "Item5");
