@@ -1,20 +1,21 @@
-namespace GameTextData
+using UnityEngine;
+
+[System.Serializable]
+public class SerifText
 {
-    using UnityEngine;
+    [SerializeField]
+    private string 名称;
+    public string p_serifTitle
+    { get { return 名称; } }
 
-    [System.Serializable]
-    public class SerifData
-    {
-        [SerializeField]
-        private SerifText 共通台詞;
-        public SerifText p_commomSerif
-        { get { return 共通台詞; } }
+    [SerializeField]
+    private ShortTextData[] 短文;
+    public ShortTextData[] p_shortTextData
+    { get { return 短文; } }
 
-        [SerializeField]
-        private SerifText[] ステージ別台詞;
-        public SerifText[] p_stageSerif
-        {
-            get { return ステージ別台詞; }
-        }
-    }
+
+    [SerializeField]
+    private LongTextData[] 会話;
+    public LongTextData[] p_conversation
+    { get { return 会話; } }
 }
