@@ -44,7 +44,7 @@ public class Stage7 : GameManager
 	private bool	isClearKey;
 	private bool	isGetKey;
 	private bool	isMirrorShine;
-	private bool	isRightBoxShine;
+	private bool	isLeftBoxShine;
 	private string[] startSerif;
 	private string[] judge = new string[5];
 	private string[] tureAnswer = {
@@ -315,14 +315,14 @@ public class Stage7 : GameManager
 
 	private void PlayLeftBoxShine()
 	{
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	protected override void SetStartSerif()

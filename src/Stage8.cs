@@ -17,7 +17,7 @@ public class Stage8 : GameManager
 	private bool			isMatch;
 	private bool 			isGetKey;
 	private bool			isMirrorShine;
-	private bool			isRightBoxShine;
+	private bool			isLeftBoxShine;
 	private string[]		vaseName = new string[4];
 	private float[]			setVaseXPos = new float[4];
 	private string[]		startSerif;
@@ -170,14 +170,14 @@ public class Stage8 : GameManager
 
 	private void PlayLeftBoxShine()
 	{
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	protected override void SetStartSerif()

@@ -20,7 +20,7 @@ public class Stage9 : GameManager
 	private bool isOpenLeftBox;
 	private bool isGetMagicStick;
 	private bool isMirrorShine;
-	private bool isRightBoxShine;
+	private bool isLeftBoxShine;
 	private string[] playerAnswer = new string[5];
 	private string[]	startSerif;
 
@@ -152,14 +152,14 @@ public class Stage9 : GameManager
 
 	private void PlayLeftBoxShine()
 	{
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	protected override void SetStartSerif()

@@ -43,7 +43,7 @@ public class Stage14 : GameManager
 	
 	private bool isMirrorShine;				//鏡がシャインしているか？
 	
-	private bool isRightBoxShine;			//箱がシャインしているか？
+	private bool isLeftBoxShine;			//箱がシャインしているか？
 	
 	//開始時のセリフ
     private string[] startSerif;
@@ -311,13 +311,13 @@ public class Stage14 : GameManager
 	//シャインを箱に起こさせる
 	void PlayLeftBoxShine()
 	{
-		if(isRightBoxShine){ return; }
+		if(isLeftBoxShine){ return; }
 		
 		if(btnManager.p_stateNo != 4){ return; }
 		
 		StartCoroutine(ShineEffect(shine[1]));
 		
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 	
 	//開始時のセリフ

@@ -55,7 +55,7 @@ public class Stage15 : GameManager
 	
 	private bool isMirrorShine;				//鏡がシャインしているか？
 	
-	private bool isRightBoxShine;			//箱がシャインしているか？
+	private bool isLeftBoxShine;			//箱がシャインしているか？
 	
 	//開始時のセリフ
     private string[] startSerif;
@@ -126,47 +126,47 @@ public class Stage15 : GameManager
 	//宝石をくぼみにセット
 	void SetPearl( Transform _hit )
 	{
-		int checkName = int.Parse(_hit.name.Substring(8));
+		int pearlNo = int.Parse(_hit.name.Substring(8));
 		
-		if(checkName == 0 && itemManager.UseItemCheck("up_st_15_iteme_02"))
+		if(pearlNo == 0 && itemManager.UseItemCheck("up_st_15_iteme_02"))
 		{
 			AudioController.Play("アイテムをくぼみにハメる。");
 
 			itemManager.UseItemViewDisable("up_st_15_iteme_02");//使ったアイテムはアイテムビューから消す
 			
-			pearlBtn[checkName].Show();
+			pearlBtn[pearlNo].Show();
 			
 			_hit.InVailCollider();
 			
-			setPear[checkName].Show();
+			setPear[pearlNo].Show();
 			
 			setCount ++;
 		}
-		else if(checkName == 1 && itemManager.UseItemCheck("up_st_15_iteme_03"))
+		else if(pearlNo == 1 && itemManager.UseItemCheck("up_st_15_iteme_03"))
 		{
 			AudioController.Play("アイテムをくぼみにハメる。");
 
 			itemManager.UseItemViewDisable("up_st_15_iteme_03");//使ったアイテムはアイテムビューから消す
 			
-			pearlBtn[checkName].Show();
+			pearlBtn[pearlNo].Show();
 			
 			_hit.InVailCollider();
 			
-			setPear[checkName].Show();
+			setPear[pearlNo].Show();
 			
 			setCount ++;
 		}
-		else if(checkName == 2 && itemManager.UseItemCheck("up_st_15_iteme_04"))
+		else if(pearlNo == 2 && itemManager.UseItemCheck("up_st_15_iteme_04"))
 		{
 			AudioController.Play("アイテムをくぼみにハメる。");
 
 			itemManager.UseItemViewDisable("up_st_15_iteme_04");//使ったアイテムはアイテムビューから消す
 			
-			pearlBtn[checkName].Show();
+			pearlBtn[pearlNo].Show();
 			
 			_hit.InVailCollider();
 			
-			setPear[checkName].Show();
+			setPear[pearlNo].Show();
 			
 			setCount ++;
 		}
@@ -360,13 +360,13 @@ public class Stage15 : GameManager
 	//シャインを箱に起こさせる
 	void PlayLeftBoxShine()
 	{
-		if(isRightBoxShine){ return; }
+		if(isLeftBoxShine){ return; }
 		
 		if(btnManager.p_stateNo != 4){ return; }
 		
 		StartCoroutine(ShineEffect(shine[1]));
 		
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 	
 	//開始時のセリフ

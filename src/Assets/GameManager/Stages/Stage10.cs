@@ -24,12 +24,12 @@ public class Stage10 : GameManager
 	bool isOpenLeftBox;
 
 	bool isGetSnakeRing;
-	bool isGetMagicStick;
+	bool isGetMika;
 	bool isGetFan;
 	bool isTrasFan;
 	bool isGetRing;
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 
 	int[] tapCount = new int[3];
 
@@ -99,8 +99,7 @@ public class Stage10 : GameManager
 	
 	
 	void AnswerChecker(){
-		int[] _playerAnswer = tapCount;			
-		if(answer.SequenceEqual(_playerAnswer)){
+		if(answer.SequenceEqual(tapCount)){
 			Match();
 		}		
 	}
@@ -145,11 +144,11 @@ public class Stage10 : GameManager
 	}
 	
 	void GetMika(){
-		if(isGetMagicStick){
+		if(isGetMika){
 			return;
 		}
 		itemManager.ItemGetAction(1, zoomMika, GameTextData.SoundSwitch.ON, true);
-		isGetMagicStick = true;
+		isGetMika = true;
 	}
 	
 	void ZoomFan(){
@@ -228,14 +227,14 @@ public class Stage10 : GameManager
 	}
 
 	void PlayLeftBoxShine(){
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	#region serif

@@ -18,13 +18,13 @@ public class Stage11 : GameManager
 	[SerializeField] tk2dSprite[] candle;
 	[SerializeField] tk2dSprite hintShine;
 
-	bool isGetMagicStick;
+	bool isGetDiary;
 	bool isGetKeyItem;
 	float accelarate;
 	bool isShaking;
 	int outFireCount;
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 	string[] startSerif;
 	int[] shakeCount = new int[3];
 
@@ -83,12 +83,12 @@ public class Stage11 : GameManager
 	}
 	
 	void GetDiary(){
-		if(isGetMagicStick){
+		if(isGetDiary){
 			return;
 		}
 		itemManager.ItemGetAction(0, zoomDiary, GameTextData.SoundSwitch.ON, true);
 		bgDiary.SetActive(false);
-		isGetMagicStick = true;
+		isGetDiary = true;
 	}
 	
 	void ZoomKeyItem(){
@@ -208,14 +208,14 @@ public class Stage11 : GameManager
 	}
 	
 	void PlayLeftBoxShine(){
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	#region serif

@@ -27,7 +27,7 @@ public class Stage12 : GameManager
 	bool isGetEarring;
 	bool isGetKeyItem;
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 	string[] startSerif;
 
 	protected override void StartPerStage(){
@@ -103,8 +103,7 @@ public class Stage12 : GameManager
 	
 	
 	void AnswerChecker(){
-		bool[] _playerAnswer = playerAnswer;			
-		if(answer.SequenceEqual(_playerAnswer)){
+		if(answer.SequenceEqual(playerAnswer)){
 			Match();
 		}		
 	}
@@ -194,14 +193,14 @@ public class Stage12 : GameManager
 	}
 	
 	void PlayLeftBoxShine(){
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 		if(btnManager.p_stateNo != 4){
 			return;
 		}
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	#region serif

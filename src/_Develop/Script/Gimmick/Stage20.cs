@@ -26,7 +26,7 @@ public class Stage20 : GameManager
     bool isGetGroundCoin;
     bool isGetSilverCoin;
     bool isMirrorShine;
-    bool isRightBoxShine;
+    bool isLeftBoxShine;
     #endregion
     string[] startSerif;
 
@@ -237,14 +237,14 @@ public class Stage20 : GameManager
 
     void PlayLeftBoxShine ()
     {
-        if(isRightBoxShine){
+        if(isLeftBoxShine){
             return;
         }else{
             if(btnManager.p_stateNo!=4){
                 return;
             }else{
                 StartCoroutine(ShineEffect(shine[1]));
-                isRightBoxShine = true;
+                isLeftBoxShine = true;
             }
         }
     }

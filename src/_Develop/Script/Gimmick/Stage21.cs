@@ -21,7 +21,7 @@ public class Stage21 : GameManager
     bool isSetScrew;
     #region isShine
     bool isMirrorShine;
-    bool isRightBoxShine;
+    bool isLeftBoxShine;
     #endregion
     
     string[] startSerif;
@@ -169,14 +169,14 @@ public class Stage21 : GameManager
 
     void PlayLeftBoxShine ()
     {
-        if(isRightBoxShine){
+        if(isLeftBoxShine){
             return;
         }else{
             if(btnManager.p_stateNo!=4){
                 return;
             }else{
                 StartCoroutine(ShineEffect(shine[1]));
-                isRightBoxShine = true;
+                isLeftBoxShine = true;
             }
         }
     }

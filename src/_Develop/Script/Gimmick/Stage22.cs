@@ -12,7 +12,7 @@ public class Stage22 : GameManager
     bool isGetCloth;
     #region isShine
     bool isMirrorShine;
-    bool isRightBoxShine;
+    bool isLeftBoxShine;
     #endregion
     string[] startSerif;
     
@@ -123,14 +123,14 @@ public class Stage22 : GameManager
 
     void PlayLeftBoxShine ()
     {
-        if(isRightBoxShine){
+        if(isLeftBoxShine){
             return;
         }else{
             if(btnManager.p_stateNo!=4){
                 return;
             }else{
                 StartCoroutine(ShineEffect(shine[1]));
-                isRightBoxShine = true;
+                isLeftBoxShine = true;
             }
         }
     }

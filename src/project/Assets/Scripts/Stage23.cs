@@ -16,7 +16,7 @@ public class Stage23 : GameManager {
 	bool isGetLeaf;
 
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 
 	//初期セリフ
 	string[] startSerif;
@@ -183,7 +183,7 @@ public class Stage23 : GameManager {
 
 	void PlayLeftBoxShine(){
 		//既にシャインを鏡に当てていたら抜け
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 
@@ -195,7 +195,7 @@ public class Stage23 : GameManager {
 		//ビームエフェクト
 		StartCoroutine(ShineEffect(shine[1]));
 		
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 	/// <summary>
 	/// 初期セリフ

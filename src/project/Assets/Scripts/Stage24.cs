@@ -42,9 +42,9 @@ public class Stage24 : GameManager {
 	int setFireCount;
 	int tapCount;
 	//部屋のロウソクを取った事があるかどうか
-	bool isGetLeaf;
+	bool isGetRoomCandle;
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 
 	//初期セリフ
 	string[] startSerif;
@@ -239,7 +239,7 @@ public class Stage24 : GameManager {
 	/// </summary>
 	void GetRoomCandle(){
 		//ロウソクを入手済みだったら処理抜け
-		if(isGetLeaf){
+		if(isGetRoomCandle){
 			return;
 		}
 		
@@ -248,7 +248,7 @@ public class Stage24 : GameManager {
 		//背景にあるロウソク削除
 		bgZoomRoomCandle.SetActive(false);
 		
-		isGetLeaf = true;
+		isGetRoomCandle = true;
 	}
 	/// <summary>
 	/// ランプのカギ
@@ -298,7 +298,7 @@ public class Stage24 : GameManager {
 
 	void PlayLeftBoxShine(){
 		//既にシャインを鏡に当てていたら抜け
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 
@@ -310,7 +310,7 @@ public class Stage24 : GameManager {
 		//ビームエフェクト
 		StartCoroutine(ShineEffect(shine[1]));
 		
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 	/// <summary>
 	/// 初期セリフ

@@ -26,7 +26,7 @@ public class Stage25 : GameManager {
 	//バナナを入手済みかどうか
 	bool isGetBanana;
 	bool isMirrorShine;
-	bool isRightBoxShine;
+	bool isLeftBoxShine;
 
 	//初期セリフ
 	string[] startSerif;
@@ -269,7 +269,7 @@ public class Stage25 : GameManager {
 
 	void PlayLeftBoxShine(){
 		//既にシャインを鏡に当てていたら抜け
-		if(isRightBoxShine){
+		if(isLeftBoxShine){
 			return;
 		}
 
@@ -281,7 +281,7 @@ public class Stage25 : GameManager {
 		//ビームエフェクト
 		StartCoroutine(ShineEffect(shine[1]));
 		
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 	/// <summary>
 	/// 初期セリフ

@@ -75,7 +75,7 @@ public class Stage16 : GameManager {
 	/// </summary>
 	private bool isMirrorShine;
 
-	private bool isRightBoxShine;
+	private bool isLeftBoxShine;
 
 	/// <summary>
 	/// スタート時の台詞を格納する
@@ -326,14 +326,14 @@ public class Stage16 : GameManager {
 	}
 
 	private void PlayLeftBoxShine(){
-		if(isRightBoxShine)
+		if(isLeftBoxShine)
 			return;
 
 		if(btnManager.p_stateNo != 4)
 			return;
 
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 		
 	#endregion

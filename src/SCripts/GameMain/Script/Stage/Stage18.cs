@@ -43,7 +43,7 @@ public class Stage18 : GameManager {
 	/// <summary>
 	/// 左の箱カバー演出が再生されていればtrue
 	/// </summary>
-	private bool isRightBoxShine;
+	private bool isLeftBoxShine;
 
 	/// <summary>
 	/// スタート時の台詞を格納する
@@ -283,14 +283,14 @@ public class Stage18 : GameManager {
 	}
 
 	private void PlayLeftBoxShine(){
-		if(isRightBoxShine)
+		if(isLeftBoxShine)
 			return;
 
 		if(btnManager.p_stateNo != 4)
 			return;
 
 		StartCoroutine(ShineEffect(shine[1]));
-		isRightBoxShine = true;
+		isLeftBoxShine = true;
 	}
 
 	#endregion
