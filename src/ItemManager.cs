@@ -37,8 +37,8 @@ public class ItemManager : Singleton<ItemManager>
     //初期化
     void Start()
     {
-        btnManager = (BtnManager)Singleton<BtnManager>.Instance;
-        serifManager = (SerifManager)Singleton<SerifManager>.Instance;
+        btnManager = Singleton<BtnManager>.Instance;
+        serifManager = Singleton<SerifManager>.Instance;
 
         //全アイテム総数設定
         spriteName = new string[itemMax];
@@ -371,17 +371,17 @@ public class ItemManager : Singleton<ItemManager>
     //アイテムの最大値かどうか
     public bool isMaxItemStrage()
     {
-        int _max = 0;
+        int _count = 0;
 
         for (int i = 0; i < spriteName.Length; i++)
         {
             if (spriteName[i] != string.Empty)
             {
-                _max++;
+                _count++;
             }
         }
 
-        if (_max == spriteName.Length)
+        if (_count == spriteName.Length)
         {
             return true;
         }
@@ -390,7 +390,7 @@ public class ItemManager : Singleton<ItemManager>
             return false;
         }
     }
-    public void ItemGet(int _messageArgment, GameTextData.SoundSwitch _sound = GameTextData.SoundSwitch.ON)
+    public void ItemGet(int _no, GameTextData.SoundSwitch _sound = GameTextData.SoundSwitch.ON)
     {
         //大量アイテム所持処理
         if (isMaxItemStrage())
@@ -405,7 +405,7 @@ public class ItemManager : Singleton<ItemManager>
             AudioController.Play("アイテムを入手");
         }
 
-        tk2dSprite item = GameObject.Find("Item" + _messageArgment).GetComponent<tk2dSprite>();
+        tk2dSprite item = GameObject.Find("Item" + _no).GetComponent<tk2dSprite>();
 
         //取得したアイテムを消す
         item.gameObject.Disable();
@@ -426,9 +426,9 @@ public class ItemManager : Singleton<ItemManager>
             //表示させるスプライトのサイズ取得
             Vector3 size = useItemSprite[itemEmpty].GetUntrimmedBounds().size;
             //長い方のサイズを基準にする
-            float s = Math.Max(size.x, size.y);
+            float longSide = Math.Max(size.x, size.y);
             //上限くらいにスケールを合わせて表示
-            float scale = 86f / s;
+            float scale = 86f / longSide;
             //表示
             useItemSprite[itemEmpty].scale = new Vector3(scale, scale, 1f);
 
@@ -464,9 +464,9 @@ public class ItemManager : Singleton<ItemManager>
             //表示させるスプライトのサイズ取得
             Vector3 size = useItemSprite[itemEmpty].GetUntrimmedBounds().size;
             //長い方のサイズを基準にする
-            float s = Math.Max(size.x, size.y);
+            float longSide = Math.Max(size.x, size.y);
             //上限くらいにスケールを合わせて表示
-            float scale = 80f / s;
+            float scale = 80f / longSide;
             //表示
             useItemSprite[itemEmpty].scale = new Vector3(scale, scale, 1f);
 

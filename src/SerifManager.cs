@@ -49,8 +49,8 @@ public class SerifManager : Singleton<SerifManager>
     }
     void Start()
     {
-        btnManager = (BtnManager)Singleton<BtnManager>.Instance;
-        itemManager = (ItemManager)Singleton<ItemManager>.Instance;
+        btnManager = Singleton<BtnManager>.Instance;
+        itemManager = Singleton<ItemManager>.Instance;
         words.SetActive(false);
     }
 

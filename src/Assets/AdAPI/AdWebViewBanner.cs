@@ -35,7 +35,7 @@ public class AdWebViewBanner : MonoBehaviour
     {
 
         var ad_tk2dcamera = adcamera.GetComponent<tk2dCamera>();
-        float ad_cameraheight = ad_tk2dcamera.CameraSettings.orthographicPixelsPerMeter;
+        float ad_pixelspermeter = ad_tk2dcamera.CameraSettings.orthographicPixelsPerMeter;
 
         webdpiratio = _webdpiratio;
 
@@ -89,7 +89,7 @@ public class AdWebViewBanner : MonoBehaviour
     public void RectangleInit(Camera adcamera, Bounds bounds, AdSetting.WebView.BannerList param, float _webdpiratio)
     {
         var ad_tk2dcamera = adcamera.GetComponent<tk2dCamera>();
-        float ad_cameraheight = ad_tk2dcamera.CameraSettings.orthographicPixelsPerMeter;
+        float ad_pixelspermeter = ad_tk2dcamera.CameraSettings.orthographicPixelsPerMeter;
 
         webdpiratio = _webdpiratio;
 

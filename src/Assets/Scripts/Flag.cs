@@ -7,12 +7,12 @@ public class Flag<T> where T : IConvertible
 {
 	private uint flag;
 	private uint BASE_FLAG = 1;
-	private T temp;
+	private T flag_max;
 
 
 	// Constructor
 	public Flag( T arg_flag_max ){
-		temp = arg_flag_max;
+		flag_max = arg_flag_max;
 	}
 
 	// Private Method
@@ -73,8 +73,8 @@ public class Flag<T> where T : IConvertible
 	
 	public void SetFlag( bool arg_flag ){
 
-		string[] EnumNames	= Enum.GetNames( temp.GetType() );
-		Array EnumArrays	= Enum.GetValues( temp.GetType() );
+		string[] EnumNames	= Enum.GetNames( flag_max.GetType() );
+		Array EnumArrays	= Enum.GetValues( flag_max.GetType() );
 
 		for( int i = 0; i < EnumNames.Length - 1; i++ )
 		{
@@ -99,8 +99,8 @@ public class Flag<T> where T : IConvertible
 	// enumで定義したすべてのフラグの真理値を取得する
 	public bool[] GetFlags(){
 
-		bool[] ret	= new bool[ temp.ToInt32( null ) ];
-		Array EnumArrays	= Enum.GetValues( temp.GetType() );
+		bool[] ret	= new bool[ flag_max.ToInt32( null ) ];
+		Array EnumArrays	= Enum.GetValues( flag_max.GetType() );
 		
 		for( int i = 0; i < ret.Length; i++ )
 		{
@@ -119,14 +119,14 @@ public class Flag<T> where T : IConvertible
 	
 	public void ShowAllFlag(){
 		
-		string[] EnumNames	= Enum.GetNames( temp.GetType() );
-		Array EnumArrays	= Enum.GetValues( temp.GetType() );
+		string[] EnumNames	= Enum.GetNames( flag_max.GetType() );
+		Array EnumArrays	= Enum.GetValues( flag_max.GetType() );
 
 
 		for( int i = 0; i < EnumNames.Length - 1; i++ )
 		{
 
-			UnityEngine.Debug.Log( temp.GetType().Name + "." + EnumNames[ i ] + ": " + GetFlag( (T)EnumArrays.GetValue( i ) ) );
+			UnityEngine.Debug.Log( flag_max.GetType().Name + "." + EnumNames[ i ] + ": " + GetFlag( (T)EnumArrays.GetValue( i ) ) );
 			
 		}
 	}

@@ -120,8 +120,7 @@ public class UIManager : Singleton<UIManager>
 
 	string CreateName(int _no, int _order)
 	{
-		string name = "StNo" + _no + "_" + _order;
-		return name;
+		return "StNo" + _no + "_" + _order;
 	}
 
 	UISprite[] stSprite = new UISprite[25];

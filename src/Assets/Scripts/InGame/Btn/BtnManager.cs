@@ -610,7 +610,7 @@ public class BtnManager : Singleton<BtnManager>
         //会話閉じるボタン
         if (!serifManager.p_isConverSation)
         {
-            btn[2].SetActive(true);     //UISpriteを返すボタンをtrue  
+            btn[(int)BtnName.Close].SetActive(true);     //UISpriteを返すボタンをtrue  
         }
 
 
@@ -652,7 +652,7 @@ public class BtnManager : Singleton<BtnManager>
         AdManager.Instance.BannerHide("下段Up中バナー");
 
         if (!gimmicUpFlg) { return; }
-        btn[2].SetActive(false);        //UISpriteを返すボタンをfalse  
+        btn[(int)BtnName.Close].SetActive(false);        //UISpriteを返すボタンをfalse  
 
         gimmicUpCount--;
         
@@ -714,7 +714,7 @@ public class BtnManager : Singleton<BtnManager>
         //会話閉じるボタン
         if (!serifManager.p_isConverSation)
         {
-            btn[2].SetActive(true);     //UISpriteを返すボタンをtrue  
+            btn[(int)BtnName.Close].SetActive(true);     //UISpriteを返すボタンをtrue  
         }
 
 
@@ -741,7 +741,7 @@ public class BtnManager : Singleton<BtnManager>
     public void GimmicClose2()
     {
         if (!gimmicUpFlg) { return; }
-        btn[2].SetActive(false);        //UISpriteを返すボタンをfalse  
+        btn[(int)BtnName.Close].SetActive(false);        //UISpriteを返すボタンをfalse  
 
         gimmicUpFlg = false;    //最大状態を解除
 
@@ -811,7 +811,7 @@ public class BtnManager : Singleton<BtnManager>
         DisableBtns();
 
         //会話閉じるボタン
-        btn[4].SetActive(true);     //UISpriteを返すボタンをtrue  
+        btn[(int)BtnName.ItemClose].SetActive(true);     //UISpriteを返すボタンをtrue  
 
         gimmicItemUpFlg = true;
         //配列の子要素分 アクティブかどうか探して　あば
@@ -873,7 +873,7 @@ public class BtnManager : Singleton<BtnManager>
         }
         
 
-        btn[4].SetActive(false);        //UISpriteを返すボタンをfalse  
+        btn[(int)BtnName.ItemClose].SetActive(false);        //UISpriteを返すボタンをfalse  
 
         BtnSetter();
 
@@ -908,9 +908,9 @@ public class BtnManager : Singleton<BtnManager>
 
 
         //会話閉じるボタン
-        if (!btn[2].gameObject.activeSelf)
+        if (!btn[(int)BtnName.Close].gameObject.activeSelf)
         {
-            btn[2].SetActive(true);     //UISpriteを返すボタンをtrue  
+            btn[(int)BtnName.Close].SetActive(true);     //UISpriteを返すボタンをtrue  
         }
 
         if (!serifManager.words.activeSelf)
@@ -1015,15 +1015,15 @@ public class BtnManager : Singleton<BtnManager>
             if (gimmicUpFlg)
             {
                 if (serifManager.p_isConverSation || serifManager.isActiveTextWindow) { return; }
-                btn[2].SetActive(true);
+                btn[(int)BtnName.Close].SetActive(true);
             }
             if (gimmicItemUpFlg)
             {
                 if (serifManager.p_isConverSation || serifManager.isActiveTextWindow) { return; }
 
-                if (!btn[4].ActiveSelf())
+                if (!btn[(int)BtnName.ItemClose].ActiveSelf())
                 {
-                    btn[4].SetActive(true);
+                    btn[(int)BtnName.ItemClose].SetActive(true);
                 }
             }
 

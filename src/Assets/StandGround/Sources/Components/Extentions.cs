@@ -32,8 +32,7 @@ public static class MyExtention
     //現在のスクリーン座標を求める
     public static Vector3 ScreenPos(this Transform _this, Camera camera)
     {
-        Vector3 screen_pos = camera.WorldToScreenPoint(_this.position);
-        return screen_pos;
+        return camera.WorldToScreenPoint(_this.position);
     }
 
     //ランダムに並びを入れ変える
@@ -658,33 +657,30 @@ public static class MyExtention
     //Decimal用時間計算
     public static string CountToTime(this decimal _this)
     {
-        var t1 = decimal.Floor((_this / 3600));
-        var t2 = decimal.Floor((_this - (t1 * 3600)) / 60);
-        var t3 = decimal.Floor(_this % 60);
+        var hours = decimal.Floor((_this / 3600));
+        var minutes = decimal.Floor((_this - (hours * 3600)) / 60);
+        var seconds = decimal.Floor(_this % 60);
 
-        var str = string.Format("{0:00}:{1:00}:{2:00}", t1, t2, t3);
-        return str;
+        return string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
     }
 
     //double用時間計算
     public static string CountToTime(this double _this)
     {
 
-        var t1 = System.Math.Floor((_this / 3600));
-        var t2 = System.Math.Floor((_this - (t1 * 3600)) / 60);
-        var t3 = System.Math.Floor(_this % 60);
+        var hours = System.Math.Floor((_this / 3600));
+        var minutes = System.Math.Floor((_this - (hours * 3600)) / 60);
+        var seconds = System.Math.Floor(_this % 60);
 
-        var str = string.Format("{0:00}:{1:00}:{2:00}", t1, t2, t3);
-        return str;
+        return string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
     }
 
     //minutes用時間計算
     public static string CountToMinutesTime(this double _this)
     {
-        var t1 = System.Math.Floor((_this / 60));
-        var t2 = System.Math.Floor((_this % 60));
+        var minutes = System.Math.Floor((_this / 60));
+        var seconds = System.Math.Floor((_this % 60));
 
-        var str = string.Format("{0:00}:{1:00}", t1, t2);
-        return str;
+        return string.Format("{0:00}:{1:00}", minutes, seconds);
     }
 }
