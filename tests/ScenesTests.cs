@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static SceneBuilder;
 
-// The scenes around the stages from their starts (issue 8): title, opening, stage select, joint and UI actions,
+// The scenes around the stages from their starts: title, opening, stage select, joint and UI actions,
 // menu, endings, induction ask window.
 public class ScenesTests : StageTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Gravity = AdSetting.WebView.Gravity;
 
-// Services and helpers (issue 9): settings download, ads, push, survey, sound, fade, older scene changer,
+// Services and helpers: settings download, ads, push, survey, sound, fade, older scene changer,
 // texture scroll, toolbar. Nothing reaches the network: the stand-ins record what was asked.
 public class ServicesTests
 {

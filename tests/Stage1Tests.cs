@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Stage 1 played from its scene's start through PlayerAction taps (issue 3); on its scene, the zoom chain and item boxes the stages rest on, and a GameManager outside a stage.
+// Stage 1 played from its scene's start through PlayerAction taps; on its scene, the zoom chain and item boxes the stages rest on, and a GameManager outside a stage.
 public class Stage1Tests : StageTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static SceneBuilder;
 
-// Stages 14-19, each played from its scene's start to its clear through PlayerAction taps (issue 6).
+// Stages 14-19, each played from its scene's start to its clear through PlayerAction taps.
 // Each stage's own objects sit in room 1 (startRoom 1), its zooms and item views on the common holders.
 public class Stages14To19Tests : StageTest
 {

@@ -5,7 +5,7 @@ using Xunit;
 using static SceneBuilder;
 
 // Stages 20-25 played from their scene's start conversation to their clear through PlayerAction taps,
-// touches and tilt (issue 7). Each builder adds the stage's own objects to the common scene.
+// touches and tilt. Each builder adds the stage's own objects to the common scene.
 public class Stages20To25Tests : StageTest
 {
     // loads "stN" (and an "ED" scene after it for stage 25) and plays the start conversation to the ring zoom

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Stages 2-7 each played from the scene's start to its clear through PlayerAction taps and swipes (issue 4).
+// Stages 2-7 each played from the scene's start to its clear through PlayerAction taps and swipes.
 public class Stages2To7Tests : StageTest
 {
     void Swipe(string name, float dx)

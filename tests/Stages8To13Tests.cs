@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Stages 8-13, each played from its scene's start to its clear through PlayerAction taps, tilt and swipes (issue 5).
+// Stages 8-13, each played from its scene's start to its clear through PlayerAction taps, tilt and swipes.
 public class Stages8To13Tests : StageTest, System.IDisposable
 {
     // nothing the game did on the way logged an error or threw
